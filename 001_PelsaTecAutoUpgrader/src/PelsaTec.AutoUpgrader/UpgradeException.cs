@@ -1,0 +1,10 @@
+using System;
+
+namespace PelsaTec.AutoUpgrader
+{
+	public class UpgradeException:Exception
+	{
+        public UpgradeException(string message)
+            : base(message) { }
+	}
+}

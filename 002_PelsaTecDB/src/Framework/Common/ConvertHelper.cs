@@ -1,0 +1,72 @@
+namespace PelsaTec.DB.Common
+{
+    using System;
+    using System.Reflection;
+    using System.Runtime.CompilerServices;
+
+    internal static class ConvertHelper
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static DateTime GetMaxDate()
+        {
+            return System.DateTime.Parse("2051/01/01 00:00:00");
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static DateTime ToDateTime(object e)
+        {
+            DateTime parsed;
+            DateTime maxDate;
+            if (e == null)
+            {
+                return new DateTime(0x7d1, 1, 1);
+            }
+            if (DateTime.TryParse(e.ToString(), out parsed))
+            {
+                maxDate = DateTime.Parse("2051/01/01 00:00:00");
+                if ((parsed < new DateTime(0x7d1, 1, 1)) || (parsed > maxDate))
+                {
+                    return new DateTime(0x7d1, 1, 1);
+                }
+                return parsed;
+            }
+            return new DateTime(0x7d1, 1, 1);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static decimal ToDecimal(object e)
+        {
+            if (e == null)
+            {
+                return 0M;
+            }
+            try
+            {
+                return Convert.ToDecimal(e.ToString());
+            }
+            catch
+            {
+                return 0M;
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static FieldInfo[] GetAllFields(Type e)
+        {
+            FieldInfo[] fields = e.GetFields();
+            FieldInfo[] array = null;
+            if (e.BaseType != null)
+            {
+                array = GetAllFields(e.BaseType);
+            }
+            if ((array == null) || (array.Length == 0))
+            {
+                return fields;
+            }
+            int length = array.Length;
+            Array.Resize<FieldInfo>(ref array, array.Length + fields.Length);
+            fields.CopyTo(array, length);
+            return array;
+        }
+    }
+}

@@ -1,0 +1,373 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.Common;
+using System.Runtime.CompilerServices;
+
+namespace PelsaTec.DB
+{
+    /// <summary>
+    /// 数据库数据更新
+    /// </summary>
+    public class DbDataUpdate
+    {
+        private IDatabase _db;
+        private Boolean _inner;
+        private DbTransaction _conn;
+        /// <summary>
+        /// 构造函数
+        /// </summary>
+        /// <param name="db">数据库类</param>
+        /// <param name="tran">事务</param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public DbDataUpdate(IDatabase db, DbTransaction tran = null)
+        {
+            _conn = null;
+            this._db = db;
+            this._conn = tran;
+            this._inner = (tran == null);
+        }
+        /// <summary>
+        /// 事务开始
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void beginTran()
+        {
+            if (this._inner || (this._conn == null))
+            {
+                this._conn = this._db.TransBegin();
+            }
+        }
+        /// <summary>
+        /// 提交事务
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void commitTran()
+        {
+            try
+            {
+                if (this._inner && (this._conn != null))
+                {
+                    this._conn.Commit();
+                    this._conn.Dispose();
+                    this._conn = null;
+                }
+            }
+            catch (Exception exception)
+            {
+                throw exception;
+            }
+        }
+        /// <summary>
+        /// 事务回滚
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void rollbackTran()
+        {
+            try
+            {
+                if (this._inner && (this._conn != null))
+                {
+                    this._conn.Rollback();
+                    this._conn.Dispose();
+                    this._conn = null;
+                }
+            }
+            catch (Exception exception)
+            {
+                throw exception;
+            }
+        }
+        /// <summary>
+        /// 更新数据表
+        /// </summary>
+        /// <param name="dt">数据表</param>
+        /// <param name="orm">数据对象类型</param>
+        /// <param name="PKs">主键</param>
+        /// <param name="ignoreFields">忽略更新字段</param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public int Update(DataTable dt, Type orm, string[] PKs, string[] ignoreFields)
+        {
+            int num = 0;
+            try
+            {
+                beginTran();
+                DbCommandGenerator generator = new DbCommandGenerator(this._db);
+                DbDataAdapter da = ((IAdoFactory)this._db).CreateDataAdapter();
+                da.UpdateCommand = generator.GetUpdateCommand(orm, PKs, ignoreFields);
+                da.InsertCommand = generator.GetInsertCommand(orm, ignoreFields);
+                da.DeleteCommand = generator.GetDeleteCommand(orm, PKs);
+                da.UpdateCommand.Transaction = this._conn;
+                da.InsertCommand.Transaction = this._conn;
+                da.DeleteCommand.Transaction = this._conn;
+                da.UpdateCommand.Connection = this._conn.Connection;
+                da.InsertCommand.Connection = this._conn.Connection;
+                da.DeleteCommand.Connection = this._conn.Connection;
+                da.AcceptChangesDuringUpdate = false;
+                num += da.Update(dt);
+                da.Dispose();
+                commitTran();
+                return num;
+            }
+            catch (DBConcurrencyException exception)
+            {
+                rollbackTran();
+                throw new Exception("乐观并发冲突错误：" + exception.Message);
+            }
+            catch (Exception exception2)
+            {
+                rollbackTran();
+                throw new Exception("更新表：" + dt.TableName + "时出错：" + exception2.Message);
+            }
+        }
+        /// <summary>
+        /// 更新数据集
+        /// </summary>
+        /// <param name="ds">数据集</param>
+        /// <param name="orms">数据对象集</param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public int Update(DataSet ds, List<DbDataUpdateORM> orms)
+        {
+            if (ds.Tables.Count != orms.Count)
+            {
+                throw new Exception("更新失败，数据集对象和数据对象集个数不相等！");
+            }
+            DbCommandGenerator generator = new DbCommandGenerator(this._db);
+            string tableName = "";
+            int num = 0;
+            try
+            {
+                this.beginTran();
+                foreach (DataTable dt in ds.Tables)
+                {
+                    tableName = dt.TableName;
+                    DbDataUpdateORM orm = orms[ds.Tables.IndexOf(dt)];
+                    DbDataAdapter da = ((IAdoFactory)this._db).CreateDataAdapter();
+                    da.UpdateCommand = generator.GetUpdateCommand(orm.ObjectType, orm.PKs, orm.IgnoreFields);
+                    da.InsertCommand = generator.GetInsertCommand(orm.ObjectType, orm.IgnoreFields);
+                    da.DeleteCommand = generator.GetDeleteCommand(orm.ObjectType, orm.PKs);
+                    da.UpdateCommand.Transaction = this._conn;
+                    da.InsertCommand.Transaction = this._conn;
+                    da.DeleteCommand.Transaction = this._conn;
+                    da.UpdateCommand.Connection = this._conn.Connection;
+                    da.InsertCommand.Connection = this._conn.Connection;
+                    da.DeleteCommand.Connection = this._conn.Connection;
+                    da.AcceptChangesDuringUpdate = false;
+                    num += da.Update(dt);
+                    da.Dispose();
+                }
+                this.commitTran();
+                return num;
+            }
+            catch (DBConcurrencyException exception)
+            {
+                this.rollbackTran();
+                throw new Exception("乐观并发错误：" + exception.Message);
+            }
+            catch (Exception exception2)
+            {
+                this.rollbackTran();
+                throw new Exception("更新表：" + tableName + "时出错：" + exception2.Message);
+            }
+        }
+        /// <summary>
+        /// 更新单个对象
+        /// </summary>
+        /// <typeparam name="T">对象类</typeparam>
+        /// <param name="obj">对象</param>
+        /// <param name="PKs">主键</param>
+        /// <param name="ignoreFields">忽略更新的字段</param>
+        /// <returns>是否更新成功</returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public bool UpdateObject<T>(T obj, string[] PKs, string[] ignoreFields) where T : new()
+        {
+            int num = 0;
+            using (DbConnection connection = ((IAdoFactory)this._db).CreateConnection())
+            {
+                try
+                {
+                    DbCommandGenerator generator = new DbCommandGenerator(this._db);
+                    DbCommand cmd = generator.GetUpdateCommand<T>(obj, PKs, ignoreFields);
+                    cmd.Connection = connection;
+                    cmd.Transaction = this._conn;
+                    int count = this._db.ExecuteCommand(cmd);
+                    if (count > 0)
+                    {
+                        num += count;
+                    }
+                    return (num > 0);
+                }
+                catch (Exception exception)
+                {
+                    throw new Exception("数据更新失败：" + exception.Message);
+                }
+            }
+        }
+        /// <summary>
+        /// 更新数据对象列表
+        /// </summary>
+        /// <typeparam name="T">对象类型</typeparam>
+        /// <param name="list">对象列表</param>
+        /// <param name="PKs">主键</param>
+        /// <param name="ignoreFields">忽略更新字段</param>
+        /// <returns>影响的行数</returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public int UpdateList<T>(List<T> list, string[] PKs, string[] ignoreFields) where T : new()
+        {
+            DbCommandGenerator generator = new DbCommandGenerator(this._db);
+            int num2 = 0;
+            try
+            {
+                beginTran();
+                foreach (T item in list)
+                {
+                    DbCommand cmd = generator.GetUpdateCommand<T>(item, PKs, ignoreFields);
+                    cmd.Transaction = this._conn;
+                    cmd.Connection = this._conn.Connection;
+                    int num = this._db.ExecuteCommand(cmd);
+                    if (num > 0)
+                    {
+                        num2 += num;
+                    }
+                }
+                commitTran();
+                return num2;
+            }
+            catch (Exception exception)
+            {
+                rollbackTran();
+                throw new Exception("数据列表增加失败->" + exception.Message);
+            }
+        }
+        /// <summary>
+        /// 添加单个对象
+        /// </summary>
+        /// <typeparam name="T">对象类型</typeparam>
+        /// <param name="obj">对象</param>
+        /// <param name="ignoreFields">忽略字段</param>
+        /// <returns>是否添加成功</returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public bool AddObject<T>(T obj, string[] ignoreFields) where T : new()
+        {
+            int num = 0;
+            using (DbConnection connection = ((IAdoFactory)this._db).CreateConnection())
+            {
+                try
+                {
+                    DbCommandGenerator generator = new DbCommandGenerator(this._db);
+                    DbCommand cmd = generator.GetInsertCommand<T>(obj, ignoreFields);
+                    cmd.Connection = connection;
+                    cmd.Transaction = this._conn;
+                    int count = this._db.ExecuteCommand(cmd);
+                    if (count > 0)
+                    {
+                        num += count;
+                    }
+                    return (num > 0);
+                }
+                catch (Exception exception)
+                {
+                    throw new Exception("数据增加失败：" + exception.Message);
+                }
+            }
+        }
+        /// <summary>
+        /// 批量增加数据
+        /// </summary>
+        /// <typeparam name="T">数据类型</typeparam>
+        /// <param name="list">数据列表</param>
+        /// <param name="ignoreFields">忽略字段</param>
+        /// <returns>影响的行数</returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public int AddList<T>(List<T> list, string[] ignoreFields) where T : new()
+        {
+            DbCommandGenerator generator = new DbCommandGenerator(this._db);
+            int num = 0;
+            this.beginTran();
+            try
+            {
+                int num2;
+                foreach (T item in list)
+                {
+                    DbCommand cmd = generator.GetInsertCommand<T>(item, ignoreFields);
+                    cmd.Transaction = this._conn;
+                    cmd.Connection = this._conn.Connection;
+                    num2 = this._db.ExecuteCommand(cmd);
+                    if (num2 > 0)
+                    {
+                        num += num2;
+                    }
+                }
+                this.commitTran();
+                return num;
+            }
+            catch (Exception exception)
+            {
+                this.rollbackTran();
+                throw new Exception("数据列表增加失败->" + exception.Message);
+            }
+        }
+        /// <summary>
+        /// 删除对象
+        /// </summary>
+        /// <typeparam name="T">对象类</typeparam>
+        /// <param name="obj">数据对象</param>
+        /// <param name="PKs">主键字段</param>
+        /// <returns>是否删除成功</returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public bool DeleteObject<T>(T obj, string[] PKs) where T : new()
+        {
+            using (DbConnection connection = ((IAdoFactory)this._db).CreateConnection())
+            {
+                try
+                {
+                    DbCommandGenerator generator = new DbCommandGenerator(this._db);
+                    DbCommand cmd = generator.GetDeleteCommand<T>(obj, PKs);
+                    cmd.Connection = connection;
+                    cmd.Transaction = this._conn;
+                    int num = this._db.ExecuteCommand(cmd);
+                    return (num > 0);
+                }
+                catch (Exception exception)
+                {
+                    throw new Exception("数据删除失败：" + exception.Message);
+                }
+            }
+        }
+        /// <summary>
+        /// 批量删除
+        /// </summary>
+        /// <typeparam name="T">数据类</typeparam>
+        /// <param name="list">数据列表</param>
+        /// <param name="PKs">主键</param>
+        /// <returns>影响的行数</returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public int DeleteList<T>(List<T> list, string[] PKs) where T : new()
+        {
+            DbCommandGenerator generator = new DbCommandGenerator(this._db);
+            int num = 0;
+            try
+            {
+                this.beginTran();
+                foreach (T item in list)
+                {
+                    DbCommand cmd = generator.GetDeleteCommand<T>(item, PKs);
+                    cmd.Transaction = this._conn;
+                    cmd.Connection = this._conn.Connection;
+                    int num2 = this._db.ExecuteCommand(cmd);
+                    if (num2 > 0)
+                    {
+                        num += num2;
+                    }
+                }
+                this.commitTran();
+                return num;
+            }
+            catch (Exception exception)
+            {
+                this.rollbackTran();
+                throw new Exception("数据删除失败->" + exception.Message);
+            }
+        }
+    }
+}
