@@ -581,11 +581,12 @@ namespace PelsaTec.DB
             try
             {
                 conn = CreateConnection();
-                return ExecuteReader(SQL, conn);
+                return CreateCommand(conn, SQL).ExecuteReader(CommandBehavior.CloseConnection);
             }
-            finally
+            catch
             {
                 Close(conn);
+                throw;
             }
         }
 

@@ -247,7 +247,7 @@ namespace PelsaTec.DB
         /// <param name="ignoreFields">忽略字段</param>
         /// <returns>是否添加成功</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public bool AddObject<T>(T obj, string[] ignoreFields) where T : new()
+        public bool AddObject<T>(T obj, params string[] ignoreFields) where T : new()
         {
             int num = 0;
             using (DbConnection connection = ((IAdoFactory)this._db).CreateConnection())

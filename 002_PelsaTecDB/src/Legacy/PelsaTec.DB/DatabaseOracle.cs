@@ -214,17 +214,17 @@ namespace PelsaTec.DB
                 cmd.CommandType = CommandType.Text;
                 cmd.Connection = conn;
                 SetContext(cmd.Connection as OracleConnection);
-                result = cmd.ExecuteReader();
+                result = cmd.ExecuteReader(CommandBehavior.CloseConnection);
                 return result;
             }
             catch (Exception ex)
             {
+                Close(conn);
                 throw ex;
             }
             finally
             {
                 if (cmd != null) cmd.Dispose();
-                Close(conn);
             }
         }
 

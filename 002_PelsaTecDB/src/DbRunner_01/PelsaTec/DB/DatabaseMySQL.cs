@@ -89,9 +89,9 @@ namespace PelsaTec.DB
             //Convert Zero Datetime参数：数据库操作中如果遇到有0000-00-00这种格式的值时就要报错，Convert Zero Datetime = true 遇到为0000-00-00会转成null
             string connectionString = "";
             if (port == DefaultPort)
-                connectionString = String.Format("Data Source={0};Initial Catalog={1};UId={2};Pwd={3};Connect Timeout={4};convert zero datetime=True; charset=utf8; character set=utf8;ENGINE=InnoDB;", new Object[] { server, dbName, uid, pwd, timeout });
+                connectionString = String.Format("Data Source={0};Initial Catalog={1};UId={2};Pwd={3};Connect Timeout={4};convert zero datetime=True; charset=utf8; character set=utf8;", new Object[] { server, dbName, uid, pwd, timeout });
             else
-                connectionString = String.Format("Data Source={0};Port={1};Initial Catalog={2};UId={3};Pwd={4};Connect Timeout={5};convert zero datetime=True; charset=utf8; character set=utf8;ENGINE=InnoDB;", new Object[] { server, port.ToString(), dbName, uid, pwd, timeout });
+                connectionString = String.Format("Data Source={0};Port={1};Initial Catalog={2};UId={3};Pwd={4};Connect Timeout={5};convert zero datetime=True; charset=utf8; character set=utf8;", new Object[] { server, port.ToString(), dbName, uid, pwd, timeout });
 
             return connectionString;
         }
@@ -1153,10 +1153,10 @@ namespace PelsaTec.DB
             sb.AppendLine(string.Format("a.COLUMN_NAME AS COLUMN_NAME,"));
             sb.AppendLine(string.Format("a.COLUMN_DEFAULT AS DATA_DEFAULT,"));
 
-            sb.AppendLine(string.Format("CASE WHEN a.DATA_TYPE='varchar' THEN 'varchar(' || ltrim(rtrim(CAST(a.CHARACTER_MAXIMUM_LENGTH AS char))) || ')'"));
+            sb.AppendLine(string.Format("CASE WHEN a.DATA_TYPE='varchar' THEN CONCAT('varchar(', ltrim(rtrim(CAST(a.CHARACTER_MAXIMUM_LENGTH AS char))), ')')"));
             sb.AppendLine(string.Format("WHEN a.DATA_TYPE LIKE '%int%' THEN a.DATA_TYPE"));
-            sb.AppendLine(string.Format("WHEN a.DATA_TYPE='numeric' THEN 'numeric(' || ltrim(rtrim(CAST(a.NUMERIC_PRECISION AS char))) || ', ' || ltrim(rtrim(CAST(a.NUMERIC_SCALE AS char))) || ')'"));
-            sb.AppendLine(string.Format("WHEN a.DATA_TYPE='char'  THEN 'char(' || ltrim(rtrim(CAST(a.CHARACTER_MAXIMUM_LENGTH AS char))) || ')'"));
+            sb.AppendLine(string.Format("WHEN a.DATA_TYPE='numeric' THEN CONCAT('numeric(', ltrim(rtrim(CAST(a.NUMERIC_PRECISION AS char))), ', ', ltrim(rtrim(CAST(a.NUMERIC_SCALE AS char))), ')')"));
+            sb.AppendLine(string.Format("WHEN a.DATA_TYPE='char'  THEN CONCAT('char(', ltrim(rtrim(CAST(a.CHARACTER_MAXIMUM_LENGTH AS char))), ')')"));
             sb.AppendLine(string.Format("WHEN a.DATA_TYPE='datetime' THEN 'datetime'"));
             sb.AppendLine(string.Format("WHEN a.DATA_TYPE='text' THEN 'text'"));
             sb.AppendLine(string.Format("ELSE ''"));
@@ -1180,7 +1180,7 @@ namespace PelsaTec.DB
             sb.AppendLine(string.Format("CASE WHEN b.EXTRA='auto_increment' THEN 1 ELSE 0 END IS_IDENTITY "));
             sb.AppendLine(string.Format("FROM `INFORMATION_SCHEMA`.columns a"));
             sb.AppendLine(string.Format("INNER JOIN `INFORMATION_SCHEMA`.tables c ON a.table_name = c.table_NAME"));
-            sb.AppendLine(string.Format("LEFT JOIN `INFORMATION_SCHEMA`.STATISTICS b ON a.COLUMN_NAME = b.COLUMN_NAME  AND c.TABLE_NAME=b.TABLE_NAME AND b.COLUMN_KEY Like 'pri%'"));
+            sb.AppendLine(string.Format("LEFT JOIN `INFORMATION_SCHEMA`.COLUMNS b ON a.COLUMN_NAME = b.COLUMN_NAME  AND c.TABLE_NAME=b.TABLE_NAME AND b.COLUMN_KEY Like 'pri%'"));
             sb.AppendLine(string.Format("WHERE a.TABLE_NAME=@tableName"));
             sb.AppendLine(string.Format("ORDER BY OID"));
 
