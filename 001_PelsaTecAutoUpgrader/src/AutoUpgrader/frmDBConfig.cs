@@ -49,7 +49,7 @@ namespace PelsaTec.AutoUpgrader
 				UpgraderConfig.Default.DatabaseType = cmbDBType.Text;
 				UpgraderConfig.Default.Port = int.Parse(txtHFService.Text);
 				UpgraderConfig.Default.SystemName = cmbSystemName.Text;
-				UpgraderConfig.Default.SystemList = UpgraderConfig.GetSystemList(cmbSystemName.Text);
+				UpgraderConfig.Default.SystemList = UpgraderConfig.AppendSystemName(cmbSystemName.Text);
 				UpgraderConfig.Default.ForcedUpdate = chkRandom.Checked;
 				UpgraderConfig.Default.Rollback = chkRollback.Checked;
 				UpgraderConfig.WriteConfig(UpgraderConfig.Default);
@@ -114,10 +114,10 @@ namespace PelsaTec.AutoUpgrader
 
 		private void LoadSystemNames(bool dropDown = false)
 		{
-			List<sys_SystemName> list = new DBHelper().GetSystemNames();
+			List<sys_SystemName> list = new DBHelper().GetSystemInfo();
 			cmbSystemName.Items.Clear();
 			foreach (sys_SystemName item in list)
-				cmbSystemName.Items.Add(item.SystemID);
+				cmbSystemName.Items.Add(item.SystemName);
 			cmbSystemName.Text = UpgraderConfig.Default.SystemName;
 			if (dropDown)
 				cmbSystemName.DroppedDown = list.Count > 0;

@@ -28,7 +28,7 @@ namespace PelsaTec.AutoUpgrader
                 UpgraderLog.AddLog("处理要删除的文件：");
                 string[] texts = this.Script.Split(new string[]
                 {
-                    "|"
+                    "|", "\r\n", "\n"
                 }, StringSplitOptions.RemoveEmptyEntries);
                 string[] array = texts;
                 for (int i = 0; i < array.Length; i++)

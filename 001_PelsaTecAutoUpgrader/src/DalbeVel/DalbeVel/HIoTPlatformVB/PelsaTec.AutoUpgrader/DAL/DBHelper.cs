@@ -53,7 +53,7 @@ namespace PelsaTec.AutoUpgrader.DAL
             catch (Exception ex)
             {
                 UpgraderLog.AddLog("连接数据库失败");
-                CommHelper.Msg.Warning("数据库配置错误,请核实!\n错误提示：" + ex.Message);
+                Msg.Warning("数据库配置错误,请核实!\n错误提示：" + ex.Message);
                 return false;
             }
         }
