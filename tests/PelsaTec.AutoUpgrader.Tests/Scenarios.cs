@@ -37,9 +37,9 @@ namespace PelsaTec.AutoUpgrader.Tests
             On("frmMain", f => { Click(f, "btnConfig"); f.Close(); });
             On("frmDBConfig", f =>
             {
-                Named<ComboBox>(f, "cmbDBType").Text = "MySQL";
+                Named<ComboBox>(f, "cmbDBType").Text = Server.Env("PELSATEC_TEST_DBTYPE");
                 Named<TextBox>(f, "txtServer").Text = Server.Env("PELSATEC_DB_HOST");
-                Named<TextBox>(f, "txtHFService").Text = Server.Env("PELSATEC_DB_PORT");
+                Named<TextBox>(f, "txtHFService").Text = Server.Env("PELSATEC_TEST_PORT");
                 Named<TextBox>(f, "txtSQLDB").Text = Server.Env("PELSATEC_DB_NAME");
                 Named<TextBox>(f, "txtUserId").Text = Server.Env("PELSATEC_DB_USER");
                 Named<TextBox>(f, "txtPassword").Text = Server.Env("PELSATEC_DB_PASSWORD");
@@ -71,7 +71,7 @@ namespace PelsaTec.AutoUpgrader.Tests
         {
             On("frmDBConfig", f =>
             {
-                Assert.Equal("MySQL", Named<ComboBox>(f, "cmbDBType").Text);
+                Assert.Equal(Server.Env("PELSATEC_TEST_DBTYPE"), Named<ComboBox>(f, "cmbDBType").Text);
                 Assert.Equal(Server.Env("PELSATEC_DB_PASSWORD"), Named<TextBox>(f, "txtPassword").Text);
                 Assert.Equal("PT-TEST", Named<ComboBox>(f, "cmbSystemName").Text);
                 f.Close();

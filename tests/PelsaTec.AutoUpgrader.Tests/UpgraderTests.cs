@@ -25,9 +25,9 @@ namespace PelsaTec.AutoUpgrader.Tests
             admin.Scenario("PublishPackages");
         }
 
-        static Client ClientWithOldFiles(string systemName)
+        static Client ClientWithOldFiles(string systemName, string databaseType = "MySQL")
         {
-            var client = new Client("client").Configure(systemName);
+            var client = new Client("client", databaseType).Configure(systemName);
             client.Write("old1.txt", "1");
             client.Write("old2.txt", "2");
             client.Write("keep.txt", "3");
@@ -119,6 +119,25 @@ namespace PelsaTec.AutoUpgrader.Tests
             admin.Scenario("UploadUpgrader");
 
             new Client("client").Configure("PT").Scenario("MainProgramCalls");
+        }
+
+        [Fact]
+        public void SqlServer_SettingsPublishStateAndUpdate()
+        {
+            var admin = new Client("mssql-admin", "SqlServer");
+            admin.Scenario("Settings");
+            string big = new string('x', 20000);
+            admin.Write("payload/hello.txt", big);
+            admin.Scenario("PublishPackages");
+            var client = ClientWithOldFiles("PT-TEST", "SqlServer");
+
+            Assert.Equal(0, client.Upgrader("state", "count.txt"));
+            Assert.Equal("2", client.Read("count.txt"));
+            Assert.Equal(0, client.Upgrader("update", "TestMain.exe"));
+
+            Assert.Equal(big, client.Read("sub/hello.txt"));
+            Assert.False(File.Exists(client["old1.txt"]));
+            Assert.True(File.Exists(client["main-started.txt"]));
         }
 
         [Fact]

@@ -8,7 +8,7 @@ using Xunit;
 namespace PelsaTec.DB.Tests
 {
     /// <summary>
-    /// DbDataUpdate with DbCommandGenerator: objects, lists, DataTable and DataSet, as MySQL and as Oracle.
+    /// DbDataUpdate with DbCommandGenerator: objects, lists, DataTable and DataSet, as MySQL, Oracle and SQL Server.
     /// </summary>
     [Collection("db")]
     public class DataUpdateTests
@@ -33,6 +33,7 @@ namespace PelsaTec.DB.Tests
         [Theory]
         [InlineData(DatabaseType.MySQL)]
         [InlineData(DatabaseType.Oracle)]
+        [InlineData(DatabaseType.SqlServer)]
         public void Objects_AreAddedUpdatedAndDeleted(DatabaseType type)
         {
             IDatabase db = Open(type);
@@ -58,6 +59,7 @@ namespace PelsaTec.DB.Tests
         [Theory]
         [InlineData(DatabaseType.MySQL)]
         [InlineData(DatabaseType.Oracle)]
+        [InlineData(DatabaseType.SqlServer)]
         public void AddList_RollsBackWhenOneRowFails(DatabaseType type)
         {
             IDatabase db = Open(type);
@@ -70,6 +72,7 @@ namespace PelsaTec.DB.Tests
         [Theory]
         [InlineData(DatabaseType.MySQL)]
         [InlineData(DatabaseType.Oracle)]
+        [InlineData(DatabaseType.SqlServer)]
         public void TableChanges_AreWrittenInOneTransaction(DatabaseType type)
         {
             IDatabase db = Open(type);

@@ -10,7 +10,8 @@ namespace PelsaTec.DB.Tests
 {
     /// <summary>
     /// Each IDatabase job against MariaDB: as MySQL through MySql.Data, as Oracle through the Oracle stand-in,
-    /// and the same through DatabaseMDB (DbProviderFactories).
+    /// as SQL Server through System.Data.SqlClient and the SQL Server stand-in, and the same through DatabaseMDB
+    /// (DbProviderFactories).
     /// </summary>
     [Collection("db")]
     public class DatabaseTests
@@ -21,6 +22,8 @@ namespace PelsaTec.DB.Tests
             yield return new object[] { "Oracle" };
             yield return new object[] { "MDB-MySQL" };
             yield return new object[] { "MDB-Oracle" };
+            yield return new object[] { "SqlServer" };
+            yield return new object[] { "MDB-SqlServer" };
         }
 
         public static IDatabase Open(string name)
@@ -155,6 +158,15 @@ namespace PelsaTec.DB.Tests
             Assert.Equal(5, stru.Rows.Count);
 
             Assert.Contains(TestDb.CreateMDB(DatabaseType.MySQL).meta_GetTableNames().Rows.Cast<DataRow>(), r => r[0].ToString() == "ut_item");
+        }
+
+        [Fact]
+        public void Metadata_SqlServerListsTablesAndDatabases()
+        {
+            IDatabase db = Open("SqlServer");
+
+            Assert.Contains(db.meta_GetTableNames().Rows.Cast<DataRow>(), r => r["TableName"].ToString() == "ut_item");
+            Assert.Contains(db.meta_GetDatabaseList().Rows.Cast<DataRow>(), r => r["name"].ToString() == TestDb.Name);
         }
 
         [Fact]

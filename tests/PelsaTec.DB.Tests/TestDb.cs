@@ -21,6 +21,8 @@ namespace PelsaTec.DB.Tests
         public static string Name { get { return Env("PELSATEC_DB_NAME"); } }
         public static string User { get { return Env("PELSATEC_DB_USER"); } }
         public static string Password { get { return Env("PELSATEC_DB_PASSWORD"); } }
+        /// <summary>The port of the SQL Server stand-in (stubs/SqlServerStandIn)</summary>
+        public static int SqlServerPort { get { return int.Parse(Env("PELSATEC_MSSQL_PORT")); } }
 
         /// <summary>
         /// An IDatabase of the given type, its connection string built by the class itself.
@@ -28,7 +30,7 @@ namespace PelsaTec.DB.Tests
         public static IDatabase Create(DatabaseType type)
         {
             IDatabase db = DatabaseFactory.CreateDatabase(type, "");
-            db.ConnectionString = db.BuildConnectionString(Host, Port, Name, User, Password, 5);
+            db.ConnectionString = db.BuildConnectionString(Host, type == DatabaseType.SqlServer ? SqlServerPort : Port, Name, User, Password, 5);
             return db;
         }
 
