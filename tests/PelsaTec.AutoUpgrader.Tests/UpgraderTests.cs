@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -8,11 +9,17 @@ namespace PelsaTec.AutoUpgrader.Tests
     /// Each upgrader job against MariaDB, the program run as its own process in a folder of its own.
     /// </summary>
     [Collection("upgrader")]
-    public class UpgraderTests
+    public class UpgraderTests : IDisposable
     {
         public UpgraderTests()
         {
             Server.Reset();
+        }
+
+        public void Dispose()
+        {
+            foreach (string folder in Client.Folders) Directory.Delete(folder, true);
+            Client.Folders.Clear();
         }
 
         /// <summary>
@@ -143,7 +150,7 @@ namespace PelsaTec.AutoUpgrader.Tests
         [Fact]
         public void MainProgram_WithAWrongToken_IsRefused()
         {
-            var ex = Assert.Throws<System.Exception>(() => new UpgraderController().GetUpgraderPackages("guess", ""));
+            var ex = Assert.Throws<Exception>(() => new UpgraderController().GetUpgraderPackages("guess", ""));
             Assert.Equal("非法访问升级接口。", ex.Message);
         }
 

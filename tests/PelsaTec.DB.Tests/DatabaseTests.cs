@@ -52,6 +52,10 @@ namespace PelsaTec.DB.Tests
             Assert.Equal("one", table.Rows[0]["Name"]);
             Assert.Equal("two", db.GetDataRow("select Name from ut_item where ID = 2")["Name"]);
             Assert.Null(db.GetDataRow("select Name from ut_item where ID = 99"));
+            DataRow typed = db.GetDataRow("select 12345678901 as Big, 0.5e0 as F, repeat('x', 5000) as Text5000 from ut_item where ID = 1");
+            Assert.Equal(12345678901L, Convert.ToInt64(typed["Big"]));
+            Assert.Equal(0.5, Convert.ToDouble(typed["F"]));
+            Assert.Equal(5000, typed["Text5000"].ToString().Length);
             Assert.Equal(3, Convert.ToInt32(db.ExecuteScalar("select count(*) from ut_item")));
             Assert.Equal(new[] { "one", "two", "three" }, db.GetStringList("select Name from ut_item order by ID"));
 
