@@ -123,6 +123,7 @@ namespace Oracle.ManagedDataAccess.Client
                 else if (key == "user id") builder.UserID = value;
                 else if (key == "password") builder.Password = value;
                 else if (key == "connect timeout" || key == "connection timeout") builder.ConnectionTimeout = uint.Parse(value);
+                else if (key == "max pool size") builder.MaximumPoolSize = uint.Parse(value);
             }
             return builder;
         }

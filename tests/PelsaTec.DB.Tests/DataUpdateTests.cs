@@ -8,16 +8,22 @@ using Xunit;
 namespace PelsaTec.DB.Tests
 {
     /// <summary>
-    /// DbDataUpdate with DbCommandGenerator: objects, lists, DataTable and DataSet, as MySQL, Oracle and SQL Server.
+    /// DbDataUpdate with DbCommandGenerator: objects, lists, DataTable and DataSet, as MySQL, Oracle and SQL Server,
+    /// and the same through DatabaseMDB.
     /// </summary>
     [Collection("db")]
     public class DataUpdateTests
     {
         private static IDatabase Open(DatabaseType type)
         {
-            TestDb.ResetTables();
+            return Open(type.ToString());
+        }
+
+        private static IDatabase Open(string name)
+        {
+            IDatabase db = DatabaseTests.Open(name);
             TestDb.Run("DELETE FROM ut_item");
-            return TestDb.Create(type);
+            return db;
         }
 
         private static ut_item Item(int id, string name)
@@ -31,12 +37,10 @@ namespace PelsaTec.DB.Tests
         }
 
         [Theory]
-        [InlineData(DatabaseType.MySQL)]
-        [InlineData(DatabaseType.Oracle)]
-        [InlineData(DatabaseType.SqlServer)]
-        public void Objects_AreAddedUpdatedAndDeleted(DatabaseType type)
+        [MemberData(nameof(DatabaseTests.Databases), MemberType = typeof(DatabaseTests))]
+        public void Objects_AreAddedUpdatedAndDeleted(string name)
         {
-            IDatabase db = Open(type);
+            IDatabase db = Open(name);
             var update = new DbDataUpdate(db);
 
             Assert.True(update.AddObject(Item(1, "one"), "HID"));
@@ -70,12 +74,10 @@ namespace PelsaTec.DB.Tests
         }
 
         [Theory]
-        [InlineData(DatabaseType.MySQL)]
-        [InlineData(DatabaseType.Oracle)]
-        [InlineData(DatabaseType.SqlServer)]
-        public void TableChanges_AreWrittenInOneTransaction(DatabaseType type)
+        [MemberData(nameof(DatabaseTests.Databases), MemberType = typeof(DatabaseTests))]
+        public void TableChanges_AreWrittenInOneTransaction(string name)
         {
-            IDatabase db = Open(type);
+            IDatabase db = Open(name);
             new DbDataUpdate(db).AddList(new List<ut_item> { Item(1, "one"), Item(2, "two") }, new[] { "HID" });
 
             DataTable table = db.GetTable("select ID, Name, Price, Created from ut_item order by ID", "ut_item");
@@ -95,13 +97,16 @@ namespace PelsaTec.DB.Tests
             Assert.Contains("个数不相等", ex.Message);
         }
 
-        [Fact]
-        public void Update_InCallersTransaction_IsRolledBackByTheCaller()
+        [Theory]
+        [InlineData(DatabaseType.MySQL)]
+        [InlineData(DatabaseType.SqlServer)]
+        public void Update_InCallersTransaction_IsRolledBackByTheCaller(DatabaseType type)
         {
-            IDatabase db = Open(DatabaseType.MySQL);
+            IDatabase db = Open(type);
             var trans = db.TransBegin();
 
-            Assert.Equal(1, new DbDataUpdate(db, trans).AddList(new List<ut_item> { Item(1, "one") }, new[] { "HID" }));
+            Assert.True(new DbDataUpdate(db, trans).AddObject(Item(1, "one"), "HID"));
+            Assert.Equal(1, new DbDataUpdate(db, trans).AddList(new List<ut_item> { Item(2, "two") }, new[] { "HID" }));
             db.TransRollback(trans, true);
 
             Assert.Empty(Stored(db));

@@ -78,6 +78,7 @@ namespace PelsaTec.DB.Tests
         public void CommandQueries_BindTheirParameters(string name)
         {
             IDatabase db = Open(name);
+            db.ConnectionString += ";Max Pool Size=3"; // a connection left open fills the pool within these calls
             Func<string, DbCommand> command = sql =>
             {
                 DbCommand cmd = db.CreateCommand(sql + P(db) + "id", CommandType.Text);
@@ -97,7 +98,9 @@ namespace PelsaTec.DB.Tests
                 Assert.True(reader.Read());
                 Assert.Equal("two", reader.GetString(0));
             }
-            Assert.Equal(2, db.GetTop(2, "ut_item", "ID", "", "ID desc").Rows.Count);
+            for (int i = 0; i < 4; i++)
+                Assert.Equal(new[] { "two" }, db.GetStringList(command("select Name from ut_item where ID = ")));
+            Assert.Equal(new[] { 3, 2 }, db.GetTop(2, "ut_item", "ID", "", "ID desc").Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["ID"])));
             Assert.Equal(3, Convert.ToInt32(db.GetTop(2, "ut_item", "ID", "ID > 1", "ID desc").Rows[0]["ID"]));
         }
 

@@ -93,13 +93,14 @@ namespace PelsaTec.DB.Tests
         public void ParameterHelper_TakesAnAnonymousObject()
         {
             DbCommand cmd = new MySqlCommand();
-            ParameterHelper.AddParameter(cmd, new { Name = "n", Count = 0.0, When = DateTime.MinValue, Later = new DateTime(2030, 1, 1), Missing = (string)null }, "@");
+            ParameterHelper.AddParameter(cmd, new { Name = "n", Count = 0.0, When = DateTime.MinValue, Earlier = new DateTime(1999, 12, 31), Later = new DateTime(2060, 5, 5), Missing = (string)null }, "@");
 
-            Assert.Equal(4, cmd.Parameters.Count);
+            Assert.Equal(5, cmd.Parameters.Count);
             Assert.Equal(DbType.String, cmd.Parameters["@Name"].DbType);
             Assert.Equal(0, cmd.Parameters["@Count"].Value);
-            Assert.Equal(new DateTime(2001, 1, 1), cmd.Parameters["@When"].Value);
-            Assert.Equal(new DateTime(2030, 1, 1), cmd.Parameters["@Later"].Value);
+            Assert.Equal(new DateTime(1753, 1, 1), cmd.Parameters["@When"].Value);
+            Assert.Equal(new DateTime(1999, 12, 31), cmd.Parameters["@Earlier"].Value);
+            Assert.Equal(new DateTime(2060, 5, 5), cmd.Parameters["@Later"].Value);
             Assert.False(cmd.Parameters.Contains("@Missing"));
         }
 

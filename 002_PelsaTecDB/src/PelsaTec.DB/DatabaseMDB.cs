@@ -19,6 +19,7 @@ namespace PelsaTec.DB
         {
             databaseType = providerType;
             this.connectionString = connectionString;
+            ParamSymboName = providerType == DatabaseType.Oracle ? ":" : "@";
         }
 
         public DatabaseType DatabaseType { get { return this.databaseType; } }
@@ -611,7 +612,7 @@ namespace PelsaTec.DB
             try
             {
                 if (cmd.Connection == null)
-                    cmd.Connection = this.CreateConnection();
+                    cmd.Connection = conn = this.CreateConnection();
 
                 T t= default(T);
                 using (var reader= cmd.ExecuteReader())
@@ -670,7 +671,7 @@ namespace PelsaTec.DB
             try
             {
                 if (cmd.Connection == null)
-                    cmd.Connection = this.CreateConnection();
+                    cmd.Connection = conn = this.CreateConnection();
 
                  List<T> t = new List<T>();
                 using(var reader= cmd.ExecuteReader())
@@ -710,7 +711,7 @@ namespace PelsaTec.DB
             try
             {
                 if (cmd.Connection == null)
-                    cmd.Connection = this.CreateConnection();
+                    cmd.Connection = conn = this.CreateConnection();
 
                 List<T> t = new List<T>();
                 using(var reader= cmd.ExecuteReader())
@@ -750,7 +751,7 @@ namespace PelsaTec.DB
             try
             {
                 if (cmd.Connection == null)
-                    cmd.Connection = this.CreateConnection();
+                    cmd.Connection = conn = this.CreateConnection();
 
                 List<string> objs = new List<string>();
                 using (var reader = cmd.ExecuteReader())

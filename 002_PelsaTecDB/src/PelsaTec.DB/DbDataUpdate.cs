@@ -188,7 +188,7 @@ namespace PelsaTec.DB
                 {
                     DbCommandGenerator generator = new DbCommandGenerator(this._db);
                     DbCommand cmd = generator.GetUpdateCommand<T>(obj, PKs, ignoreFields);
-                    cmd.Connection = connection;
+                    cmd.Connection = this._conn == null ? connection : this._conn.Connection;
                     cmd.Transaction = this._conn;
                     int count = this._db.ExecuteCommand(cmd);
                     if (count > 0)
@@ -256,7 +256,7 @@ namespace PelsaTec.DB
                 {
                     DbCommandGenerator generator = new DbCommandGenerator(this._db);
                     DbCommand cmd = generator.GetInsertCommand<T>(obj, ignoreFields);
-                    cmd.Connection = connection;
+                    cmd.Connection = this._conn == null ? connection : this._conn.Connection;
                     cmd.Transaction = this._conn;
                     int count = this._db.ExecuteCommand(cmd);
                     if (count > 0)
@@ -323,7 +323,7 @@ namespace PelsaTec.DB
                 {
                     DbCommandGenerator generator = new DbCommandGenerator(this._db);
                     DbCommand cmd = generator.GetDeleteCommand<T>(obj, PKs);
-                    cmd.Connection = connection;
+                    cmd.Connection = this._conn == null ? connection : this._conn.Connection;
                     cmd.Transaction = this._conn;
                     int num = this._db.ExecuteCommand(cmd);
                     return (num > 0);

@@ -1,16 +1,17 @@
 using System;
+using System.Data.SqlTypes;
 using PelsaTec.DB.Common;
 
 namespace PelsaTec.Utf
 {
     /// <summary>
-    /// 对象转换扩展方法，转换规则同 ConvertHelper
+    /// 对象转换扩展方法
     /// </summary>
     internal static class ObjectExtensions
     {
         public static DateTime ToDateTime(this object e)
         {
-            return ConvertHelper.ToDateTime(e);
+            return Convert.ToDateTime(e);
         }
 
         public static decimal ToDecimal(this object e)
@@ -25,11 +26,11 @@ namespace PelsaTec.Utf
     internal static class Time
     {
         /// <summary>
-        /// 数据库可用的最小时间，即 ConvertHelper 转换日期的下限
+        /// 数据库可用的最小时间，即 SQL 的最小 datetime (1753-01-01)
         /// </summary>
         public static DateTime GetSqlTimeMin()
         {
-            return ConvertHelper.ToDateTime(null);
+            return SqlDateTime.MinValue.Value;
         }
     }
 }

@@ -253,7 +253,7 @@ namespace PelsaTec.DB
             {
                 if (cmd.Connection == null)
                 {
-                    cmd.Connection = this.CreateConnection();
+                    cmd.Connection = conn = this.CreateConnection();
                     SetContext(cmd.Connection as OracleConnection);
                 }
                 T result = default(T);
@@ -319,7 +319,7 @@ namespace PelsaTec.DB
             {
                 if (cmd.Connection == null)
                 {
-                    cmd.Connection = this.CreateConnection();
+                    cmd.Connection = conn = this.CreateConnection();
                     SetContext(cmd.Connection as OracleConnection);
                 }
 
@@ -389,7 +389,7 @@ namespace PelsaTec.DB
             try
             {
                 if (cmd.Connection == null)
-                    cmd.Connection = this.CreateConnection();
+                    cmd.Connection = conn = this.CreateConnection();
                 System.Collections.Generic.List<string> result = new System.Collections.Generic.List<string>();
                 using (DbDataReader reader = cmd.ExecuteReader())
                 {
@@ -410,7 +410,7 @@ namespace PelsaTec.DB
             try
             {
                 if (cmd.Connection == null)
-                    cmd.Connection = this.CreateConnection();
+                    cmd.Connection = conn = this.CreateConnection();
                 System.Collections.Generic.List<T> result = new System.Collections.Generic.List<T>();
                 using (DbDataReader reader = cmd.ExecuteReader())
                 {
@@ -646,9 +646,9 @@ namespace PelsaTec.DB
         public DataTable GetTop(int top, string tableName, string fields = "", string where = "", string orderBy = "")
         {
             fields = string.IsNullOrWhiteSpace(fields) ? "*" : fields;
-            where = " where rownum <= " + top.ToString() + (string.IsNullOrWhiteSpace(where) ? "" : " and " + where);
+            where = string.IsNullOrWhiteSpace(where) ? "" : " where " + where;
             orderBy = string.IsNullOrEmpty(orderBy) ? "" : " order by " + orderBy;
-            string SQL = "select " + fields + " from " + tableName + " " + where + " " + orderBy;
+            string SQL = "select * from (select " + fields + " from " + tableName + " " + where + " " + orderBy + ") where rownum <= " + top.ToString();
             return this.GetTable(SQL, tableName);
         }
 

@@ -372,7 +372,7 @@ namespace PelsaTec.DB
             try
             {
                 if (cmd.Connection == null)
-                    cmd.Connection = this.CreateConnection();
+                    cmd.Connection = conn = this.CreateConnection();
 
                 T T_Object = default(T);
 
@@ -443,7 +443,7 @@ namespace PelsaTec.DB
             try
             {
                 if (cmd.Connection == null)
-                    cmd.Connection = this.CreateConnection();
+                    cmd.Connection = conn = this.CreateConnection();
 
                 List<T> List_T = new List<T>();
 
@@ -488,7 +488,7 @@ namespace PelsaTec.DB
             try
             {
                 if (cmd.Connection == null)
-                    cmd.Connection = this.CreateConnection();
+                    cmd.Connection = conn = this.CreateConnection();
 
                 List<T> List_T = new List<T>();
 
@@ -533,7 +533,7 @@ namespace PelsaTec.DB
             try
             {
                 if (cmd.Connection == null)
-                    cmd.Connection = this.CreateConnection();
+                    cmd.Connection = conn = this.CreateConnection();
 
                 List<string> result = new List<string>();
                 using (var reader = cmd.ExecuteReader())
