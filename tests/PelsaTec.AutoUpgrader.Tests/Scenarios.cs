@@ -104,11 +104,36 @@ namespace PelsaTec.AutoUpgrader.Tests
             Assert.Equal(new[] { "上传补丁文件：执行删除操作" + Environment.NewLine, "上传补丁文件：文件补丁" }, Messages);
         }
 
+        /// <summary>
+        /// A file patch of two files that the client does not have yet: payload/two.txt and three.txt, placed beside the program.
+        /// </summary>
+        public static void PublishNewFiles()
+        {
+            On("frmMain", f => { Click(f, "btnFilePatch"); f.Close(); });
+            On("FileDialog", f => ChooseFile(f, "\"" + Here("payload/two.txt") + "\" \"" + Here("payload/three.txt") + "\""));
+            On("frmPackingEditItem", f => Click(f, "btnOk"));
+            On("frmPackingEditItem", f => Click(f, "btnOk"));
+            UpgraderController.Run(new string[0]);
+            Assert.Equal(new[] { "上传补丁文件：文件补丁" }, Messages);
+        }
+
+        /// <summary>
+        /// Each 回滚 restores the files of one version, the last first: sub/hello.txt, then the new two.txt and three.txt.
+        /// </summary>
         public static void Rollback()
         {
-            On("frmMain", f => { Click(f, "btnRollback"); Click(f, "btnRollback"); f.Close(); });
+            On("frmMain", f =>
+            {
+                Click(f, "btnRollback");
+                Assert.Equal("old content", File.ReadAllText(Here("sub/hello.txt")));
+                Assert.True(File.Exists(Here("two.txt")));
+                Click(f, "btnRollback");
+                Assert.False(File.Exists(Here("two.txt")) || File.Exists(Here("three.txt")));
+                Click(f, "btnRollback");
+                f.Close();
+            });
             UpgraderController.Run(new string[0]);
-            Assert.Equal(new[] { "回滚完成，共回滚1个文件", "没有可以回滚的文件！" }, Messages);
+            Assert.Equal(new[] { "回滚完成，共回滚1个文件", "回滚完成，共回滚2个文件", "没有可以回滚的文件！" }, Messages);
         }
 
         /// <summary>
@@ -159,6 +184,7 @@ namespace PelsaTec.AutoUpgrader.Tests
             Assert.Equal("new upgrader", File.ReadAllText(Path.Combine(dest, "upgrader_client.zip")));
             Assert.Equal("", new UpgraderController().DownloadUpgrader(dest));
             Assert.True(new UpgraderController().GetUpgraderPackages("pelsatec2", "none") > 0);
+            Assert.Equal(0, new UpgraderController().GetUpgraderPackages("pelsatec2", version));
             Assert.Empty(Messages);
         }
 

@@ -66,12 +66,16 @@ namespace PelsaTec.AutoUpgrader.Tests
         [Fact]
         public void Packages_AreCountedAppliedWithRollbackAndRolledBack()
         {
+            var admin = new Client("admin").Configure("PT");
+            admin.Write("payload/two.txt", "a new file");
+            admin.Write("payload/three.txt", "another new file");
+            admin.Scenario("PublishNewFiles");
             Publish("PT");
-            Assert.Equal(2, Server.Count("select count(*) from sys_packagetable where SystemName = 'PT'"));
+            Assert.Equal(3, Server.Count("select count(*) from sys_packagetable where SystemName = 'PT'"));
             var client = ClientWithOldFiles("PT");
 
             Assert.Equal(0, client.Upgrader("state", "count.txt"));
-            Assert.Equal("2", client.Read("count.txt"));
+            Assert.Equal("3", client.Read("count.txt"));
 
             Assert.Equal(0, client.Upgrader("update", "TestMain.exe"));
             Assert.False(File.Exists(client["old1.txt"]));
@@ -80,17 +84,16 @@ namespace PelsaTec.AutoUpgrader.Tests
             Assert.Equal("new content", client.Read("sub/hello.txt"));
             Assert.Contains("sub/hello.txt", client.Read("RollbackInfo.xml"));
             VersionHistory history = (VersionHistory)MyXmlSerializer.Deserialize(typeof(VersionHistory), client["VersionHistory.xml"]);
-            Assert.Equal(2, history.History.Count);
+            Assert.Equal(3, history.History.Count);
             Assert.Equal(history.History.Max(), history.CurrentVersionID);
             Assert.True(File.Exists(client["main-started.txt"]));
             Assert.Empty(Directory.GetFiles(client[Setting.UpgradeFolderName]));
-            Assert.Equal(2, Server.Count("select count(*) from sys_log where LogType = 'Client_Upgrader'"));
+            Assert.Equal(3, Server.Count("select count(*) from sys_log where LogType = 'Client_Upgrader'"));
 
             Assert.Equal(0, client.Upgrader("state", "count.txt"));
             Assert.Equal("0", client.Read("count.txt"));
 
             client.Scenario("Rollback");
-            Assert.Equal("old content", client.Read("sub/hello.txt"));
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Data.Common;
 using System.Linq;
 using PelsaTec.DB;
 using Xunit;
@@ -58,6 +59,10 @@ namespace PelsaTec.DB.Tests
             Assert.False(update.DeleteObject(Item(9, ""), new[] { "ID" }));
             Assert.Equal(2, update.DeleteList(new List<ut_item> { Item(2, ""), Item(3, "") }, new[] { "ID" }));
             Assert.Empty(Stored(db));
+
+            Assert.True(update.AddObject(new ut_file { ID = 1, FileBody = new byte[] { 1, 2 } }));
+            Assert.True(update.UpdateObject(new ut_file { ID = 1, FileBody = new byte[] { 3 } }, new[] { "ID" }, null));
+            Assert.Equal(new byte[] { 3 }, db.ExecuteReader<ut_file>("select * from ut_file").FileBody);
         }
 
         [Theory]
@@ -95,6 +100,27 @@ namespace PelsaTec.DB.Tests
 
             Exception ex = Assert.ThrowsAny<Exception>(() => new DbDataUpdate(db).Update(ds, new List<DbDataUpdateORM>()));
             Assert.Contains("个数不相等", ex.Message);
+
+            DataTable files = db.GetTable("select ID, FileBody from ut_file", "ut_file");
+            files.Rows.Add(1, new byte[] { 1, 2 });
+            Assert.Equal(1, new DbDataUpdate(db).Update(files, typeof(ut_file), new[] { "ID" }, null));
+            Assert.Equal(new byte[] { 1, 2 }, db.ExecuteReader<ut_file>("select * from ut_file").FileBody);
+            files.AcceptChanges();
+            files.Rows[0]["FileBody"] = new byte[] { 3 };
+            Assert.Equal(1, new DbDataUpdate(db).Update(files, typeof(ut_file), new[] { "ID" }, null));
+            Assert.Equal(new byte[] { 3 }, db.ExecuteReader<ut_file>("select * from ut_file").FileBody);
+
+            int updating = 0;
+            using (DbConnection conn = db.CreateConnection())
+            {
+                DbDataAdapter adapter = db.CreateDataAdapter((sender, arg) => updating++);
+                adapter.UpdateCommand = new DbCommandGenerator(db).GetUpdateCommand(typeof(ut_file), new[] { "ID" });
+                adapter.UpdateCommand.Connection = conn;
+                files.AcceptChanges();
+                files.Rows[0]["FileBody"] = new byte[] { 4 };
+                Assert.Equal(1, adapter.Update(files));
+            }
+            Assert.Equal(1, updating);
         }
 
         [Theory]

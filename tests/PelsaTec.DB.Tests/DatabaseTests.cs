@@ -93,11 +93,12 @@ namespace PelsaTec.DB.Tests
             Assert.Equal(2.5m, db.ExecuteReader<ut_item>(command("select * from ut_item where ID = ")).Price);
             Assert.Equal(2, db.ExecuteReaderList<ut_item>(command("select * from ut_item where ID >= ")).Count);
             Assert.Single(db.ExecuteReader(command("select ID from ut_item where ID = "), r => new StringWrapper(r.GetValue(0).ToString())));
-            using (DbDataReader reader = db.ExecuteReader(command("select Name from ut_item where ID = ")))
-            {
-                Assert.True(reader.Read());
-                Assert.Equal("two", reader.GetString(0));
-            }
+            for (int i = 0; i < 4; i++)
+                using (DbDataReader reader = db.ExecuteReader(command("select Name from ut_item where ID = ")))
+                {
+                    Assert.True(reader.Read());
+                    Assert.Equal("two", reader.GetString(0));
+                }
             for (int i = 0; i < 4; i++)
                 Assert.Equal(new[] { "two" }, db.GetStringList(command("select Name from ut_item where ID = ")));
             Assert.Equal(new[] { 3, 2 }, db.GetTop(2, "ut_item", "ID", "", "ID desc").Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["ID"])));
@@ -128,12 +129,16 @@ namespace PelsaTec.DB.Tests
             DbCommand cmd = db.CreateCommand("insert into ut_item (ID, Name) values (11, " + P(db) + "name)", CommandType.Text);
             cmd.Parameters.Add(db.CreateParameter(P(db) + "name", "eleven"));
             Assert.Equal(1, db.ExecuteTrans(trans, cmd));
+            DbConnection conn = trans.Connection;
             db.TransRollback(trans, true);
+            Assert.Equal(ConnectionState.Closed, conn.State);
             Assert.Equal(0, Convert.ToInt32(db.ExecuteScalar("select count(*) from ut_item where ID >= 10")));
 
             trans = db.TransBegin();
             db.ExecuteTrans(trans, "insert into ut_item (ID, Name) values (10, 'ten')");
+            conn = trans.Connection;
             db.TransCommit(trans, true);
+            Assert.Equal(ConnectionState.Closed, conn.State);
             Assert.Equal("ten", db.ExecuteScalar("select Name from ut_item where ID = 10"));
         }
 
@@ -154,6 +159,7 @@ namespace PelsaTec.DB.Tests
         public void Metadata_MySqlListsTablesDatabasesAndColumns()
         {
             IDatabase db = Open("MySQL");
+            TestDb.Run("DROP TABLE IF EXISTS construct.ut_item", "CREATE TABLE construct.ut_item LIKE ut_item");
 
             Assert.Contains(db.meta_GetTableNames().Rows.Cast<DataRow>(), r => r[0].ToString() == "ut_item");
             Assert.Contains(db.meta_GetTableNames(TestDb.Name).Rows.Cast<DataRow>(), r => r["tableName"].ToString() == "ut_item");
@@ -186,9 +192,9 @@ namespace PelsaTec.DB.Tests
         }
 
         [Fact]
-        public void Oracle_ExecuteScalarSwallowsErrors_MySqlThrows()
+        public void ExecuteScalar_ThrowsOnABadStatement()
         {
-            Assert.Null(TestDb.Create(DatabaseType.Oracle).ExecuteScalar("select nothing from no_such_table"));
+            Assert.ThrowsAny<Exception>(() => TestDb.Create(DatabaseType.Oracle).ExecuteScalar("select nothing from no_such_table"));
             Assert.ThrowsAny<Exception>(() => TestDb.Create(DatabaseType.MySQL).ExecuteScalar("select nothing from no_such_table"));
         }
 

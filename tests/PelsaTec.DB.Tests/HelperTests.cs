@@ -59,10 +59,11 @@ namespace PelsaTec.DB.Tests
             var mysql = new DatabaseMySQL("");
             Assert.Equal("@id", mysql.ParseParamName("id"));
             Assert.Equal("@id", mysql.ParseParamName("@id"));
-            Assert.Equal(":in_cur", mysql.ParseParamName("in_cur"));
+            Assert.Equal("@in_cur", mysql.ParseParamName("in_cur"));
             Assert.Equal("", mysql.ParseParamName(""));
             Assert.Equal(":id", new DatabaseOracle("").ParseParamName("id"));
             Assert.Equal(":id", new DatabaseMDB(DatabaseType.Oracle, "").ParseParamName("id"));
+            Assert.Equal("@ts", new DatabaseMDB(DatabaseType.MySQL, "").CreateTimestampParameter("@ts", "Created").ParameterName);
 
             var helper = new CommandHelper(new MySqlCommand(), "?");
             helper.AddParam("a", DbType.Int32, 4, 1);
@@ -111,9 +112,14 @@ namespace PelsaTec.DB.Tests
             Assert.Equal(DbType.String, DBDataTypes.GetDbType(typeof(Uri)));
             Assert.Equal(DbType.DateTime, DataTypeConverter.DotNetType2DbType("DateTime"));
             Assert.Equal(DbType.Binary, DataTypeConverter.DotNetType2DbType("Byte[]"));
+            Assert.Equal(DbType.String, DBDataTypes.GetDbType("Int"));
             Assert.Equal(typeof(decimal), DBDataTypes.GetNetType(DbType.Decimal));
             Assert.Equal("Int64", DataTypeConverter.SqlTypeName2DotNetType("bigint"));
             Assert.Equal(DbType.String, DataTypeConverter.SqlTypeName2DbType("nvarchar"));
+            Assert.Equal(DbType.DateTime, DataTypeConverter.SqlTypeName2DbType("smalldatetime"));
+            Assert.Equal(DbType.Binary, DataTypeConverter.SqlTypeName2DbType("timestamp"));
+            Assert.Equal("TimeSpan", DataTypeConverter.SqlTypeName2DotNetType("time"));
+            Assert.Equal(typeof(TimeSpan), new DatabaseMySQL("").ToNetType("time"));
             Assert.Equal(typeof(string), new DatabaseMySQL("").ToNetType("varchar"));
             Assert.Equal(DbType.DateTime, new DatabaseMySQL("").ToDbType("datetime"));
             Assert.Equal(typeof(decimal), new DatabaseOracle("").ToNetType("NUMBER"));
@@ -138,6 +144,17 @@ namespace PelsaTec.DB.Tests
             Assert.Equal(7, item.ID);
             Assert.Equal(0m, item.Price);
             Assert.Equal(when, item.Created);
+
+            var dated = new DataTable();
+            dated.Columns.Add("Created", typeof(DateTime));
+            var withMilliseconds = new DateTime(2020, 2, 3, 4, 5, 6, 789);
+            dated.Rows.Add(withMilliseconds);
+            Assert.Equal(withMilliseconds, DbTools.Convert2Object<ut_item>(dated.Rows[0]).Created);
+            using (DataTableReader reader = dated.CreateDataReader())
+            {
+                Assert.True(reader.Read());
+                Assert.Equal(withMilliseconds, DbTools.Convert2Object<ut_item>(reader).Created);
+            }
         }
 
         [Fact]

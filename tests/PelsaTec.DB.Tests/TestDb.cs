@@ -62,6 +62,8 @@ namespace PelsaTec.DB.Tests
             Run("DROP TABLE IF EXISTS ut_item",
                 "CREATE TABLE ut_item (HID INT AUTO_INCREMENT PRIMARY KEY, ID INT NOT NULL, Name VARCHAR(50), Price DECIMAL(10,2), Created DATETIME NULL)",
                 "INSERT INTO ut_item (ID, Name, Price, Created) VALUES (1, 'one', 1.50, '2020-01-02 03:04:05'), (2, 'two', 2.50, NULL), (3, 'three', 3.50, NULL)",
+                "DROP TABLE IF EXISTS ut_file",
+                "CREATE TABLE ut_file (ID INT PRIMARY KEY, FileBody BLOB)",
                 "DROP PROCEDURE IF EXISTS ut_list_items",
                 "CREATE PROCEDURE ut_list_items(IN p_min INT) SELECT ID, Name FROM ut_item WHERE ID >= p_min ORDER BY ID",
                 "CREATE DATABASE IF NOT EXISTS construct",
@@ -76,5 +78,11 @@ namespace PelsaTec.DB.Tests
         public string Name { get; set; }
         public decimal Price { get; set; }
         public DateTime Created { get; set; }
+    }
+
+    public class ut_file
+    {
+        public int ID { get; set; }
+        public byte[] FileBody { get; set; }
     }
 }

@@ -121,6 +121,7 @@ namespace PelsaTec.DB
             }
             else
                 throw new Exception("暂不支持[" + this.GetType().Name + "]数据库timestamp字段类型");
+            param.ParameterName = parameterName;
             param.SourceColumn = fieldName;
 
             return param;
@@ -192,7 +193,8 @@ namespace PelsaTec.DB
 
         public DbDataAdapter CreateDataAdapter(AdapterRowUpdatingEvent eventHandler)
         {
-            return DataProviderFactory.GetFactory(this.databaseType).CreateDataAdapter();
+            var database= DatabaseFactory.CreateDatabase(databaseType, this.connectionString);
+            return ((IAdoFactory)database).CreateDataAdapter(eventHandler);
         }
 
         public DbConnection CreateConnection()
@@ -246,9 +248,10 @@ namespace PelsaTec.DB
         /// </summary>
         public void TransCommit(DbTransaction trans, bool closeConnection = false)
         {
+            DbConnection conn = trans.Connection;
             trans.Commit();
             if (closeConnection)
-                Close(trans.Connection);
+                Close(conn);
         }
 
         /// <summary>
@@ -256,10 +259,11 @@ namespace PelsaTec.DB
         /// </summary>
         public void TransRollback(DbTransaction trans, bool closeConnection = false)
         {
+            DbConnection conn = trans.Connection;
             trans.Rollback();
 
             if (closeConnection)
-                Close(trans.Connection);
+                Close(conn);
         }
 
         public DataSet GetDataSet(string SQL)
@@ -597,7 +601,10 @@ namespace PelsaTec.DB
             try
             {
                 if (cmd.Connection == null)
+                {
                     cmd.Connection = this.CreateConnection();
+                    return cmd.ExecuteReader(CommandBehavior.CloseConnection);
+                }
                 return cmd.ExecuteReader();
             }
             finally

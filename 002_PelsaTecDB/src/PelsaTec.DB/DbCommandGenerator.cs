@@ -47,7 +47,7 @@ namespace PelsaTec.DB
             foreach (PropertyInfo pi in props)
             {
                 if (ignoreFields != null && ignoreFields.Any(p => p.ToLower() == pi.Name.ToLower())) continue;
-                if (!typeof(IList).IsAssignableFrom(pi.PropertyType))
+                if (!IsInterfaceList(pi.PropertyType))
                 {
                     sbFields.Append(pi.Name + ",");
                     sbValues.Append(m_db.ParamSymboName + pi.Name + ",");
@@ -89,7 +89,7 @@ namespace PelsaTec.DB
                 if (IsPk) dicPK[pi.Name] = pi.PropertyType.Name;
                 if (ignoreFields != null && ignoreFields.Any(p => p.ToLower() == pi.Name.ToLower())) continue;
 
-                if (!IsPk && !typeof(IList).IsAssignableFrom(pi.PropertyType))
+                if (!IsPk && !IsInterfaceList(pi.PropertyType))
                 {
                     sbWheres.Append(pi.Name + "=" + m_db.ParamSymboName + pi.Name + ",");
                     cmd.Parameters.Add(m_db.CreateParameter(pi.Name, DataTypeConverter.DotNetType2DbType(pi.PropertyType.Name),
@@ -211,7 +211,7 @@ namespace PelsaTec.DB
                 }
                 if (ignoreFields != null && ignoreFields.Any(p => p.ToLower() == pi.Name.ToLower())) continue;
 
-                if (!IsPk && !typeof(IList).IsAssignableFrom(pi.PropertyType))
+                if (!IsPk && !IsInterfaceList(pi.PropertyType))
                 {
                     sbWheres.Append(pi.Name + "=" + m_db.ParamSymboName + pi.Name + ",");
                     cmd.Parameters.Add(m_db.CreateParameter(pi.Name, getPropertyValue(obj, pi)));

@@ -50,7 +50,7 @@ namespace PelsaTec.DB
                         }
                         else
                         {
-                            converted = TypeDescriptor.GetConverter(property.PropertyType).ConvertFromString(value.ToString());
+                            converted = property.PropertyType.IsInstanceOfType(value) ? value : TypeDescriptor.GetConverter(property.PropertyType).ConvertFromString(value.ToString());
                         }
                         property.SetValue(obj, converted, null);
                     }
@@ -99,7 +99,7 @@ namespace PelsaTec.DB
                         }
                         else
                         {
-                            converted = TypeDescriptor.GetConverter(property.PropertyType).ConvertFromString(value.ToString());
+                            converted = property.PropertyType.IsInstanceOfType(value) ? value : TypeDescriptor.GetConverter(property.PropertyType).ConvertFromString(value.ToString());
                         }
                         property.SetValue(obj, converted, null);
                     }

@@ -137,9 +137,11 @@ namespace PelsaTec.AutoUpgrader
         {
             List<RollbackFile> delItems = new List<RollbackFile>();
             LoadFiles();
+            string lastVersion = _Files.Max(p => p.LastVersionNo);
             for (int i = 0; i < _Files.Count; i++)
             {
                 var file = _Files[i];
+                if (file.LastVersionNo != lastVersion) continue;
                 Log("still existsd file:" + file.SourceFile);
                 if (file.Type == RollbackFileType.NewFile)
                 {
@@ -192,7 +194,7 @@ namespace PelsaTec.AutoUpgrader
         void DelEmptyFolder(string sourceFile)
         {
             string path = Path.GetDirectoryName(sourceFile);
-            if (Directory.GetFiles(path).Length == 0) Directory.Delete(path);
+            if (Directory.Exists(path) && Directory.GetFileSystemEntries(path).Length == 0) Directory.Delete(path);
 
         }
 
@@ -206,8 +208,8 @@ namespace PelsaTec.AutoUpgrader
         public bool IsExistsRoolback(out string versionNo)
         {
             versionNo = "";
-            string bakPath = Path.Combine(UpgraderLocation, "RollbackFiles");
-            if (!Directory.Exists(bakPath)) return false;
+            string fileName = Path.Combine(UpgraderLocation, "RollbackInfo.xml");
+            if (!File.Exists(fileName)) return false;
             LoadFiles();
             versionNo = _Files.Max(p => p.LastVersionNo);
             if (_Files.Count == 0) return false;

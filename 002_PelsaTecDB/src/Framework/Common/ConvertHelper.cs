@@ -53,7 +53,7 @@ namespace PelsaTec.DB.Common
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static FieldInfo[] GetAllFields(Type e)
         {
-            FieldInfo[] fields = e.GetFields();
+            FieldInfo[] fields = e.GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static | BindingFlags.DeclaredOnly);
             FieldInfo[] array = null;
             if (e.BaseType != null)
             {

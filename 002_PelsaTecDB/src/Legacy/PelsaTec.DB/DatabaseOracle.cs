@@ -237,6 +237,7 @@ namespace PelsaTec.DB
                 {
                     cmd.Connection = this.CreateConnection();
                     SetContext(cmd.Connection as OracleConnection);
+                    return cmd.ExecuteReader(CommandBehavior.CloseConnection);
                 }
                 return cmd.ExecuteReader();
             }
@@ -446,9 +447,9 @@ namespace PelsaTec.DB
                 object result = cmd.ExecuteScalar();
                 return result;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                return null;
+                throw ex;
             }
             finally
             {

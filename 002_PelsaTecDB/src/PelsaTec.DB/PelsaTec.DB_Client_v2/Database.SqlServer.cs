@@ -275,9 +275,10 @@ namespace PelsaTec.DB
         /// <param name="closeConnection">是否关闭连接</param>
         public void TransCommit(DbTransaction trans, bool closeConnection = false)
         {
+            DbConnection conn = trans.Connection;
             trans.Commit();
             if (closeConnection)
-                this.Close(trans.Connection);
+                this.Close(conn);
         }
 
         /// <summary>
@@ -287,9 +288,10 @@ namespace PelsaTec.DB
         /// <param name="closeConnection">是否关闭连接</param>
         public void TransRollback(DbTransaction trans, bool closeConnection = false)
         {
+            DbConnection conn = trans.Connection;
             trans.Rollback();
             if (closeConnection)
-                this.Close(trans.Connection);
+                this.Close(conn);
         }
 
         #endregion 事务
@@ -357,7 +359,10 @@ namespace PelsaTec.DB
             try
             {
                 if (cmd.Connection == null)
+                {
                     cmd.Connection = this.CreateConnection();
+                    return cmd.ExecuteReader(CommandBehavior.CloseConnection);
+                }
                 return cmd.ExecuteReader();
             }
             finally
@@ -949,6 +954,8 @@ namespace PelsaTec.DB
             strB.AppendLine(@"select A.name as NAME, (case A.xtype  ");
             strB.AppendLine(@"        when 34 THEN            'Image'");
             strB.AppendLine(@"        when 48 THEN             'TinyInt'");
+            strB.AppendLine(@"        when 52 THEN             'SmallInt'");
+            strB.AppendLine(@"        when 56 THEN             'Int'");
             strB.AppendLine(@"        when 58 THEN             'DateTime'");
             strB.AppendLine(@"        when 59 THEN            'Real'");
             strB.AppendLine(@"        when 60 THEN            'Money'");
@@ -995,8 +1002,8 @@ namespace PelsaTec.DB
             strB.AppendLine(@"FROM         sysobjects AS D INNER JOIN");
             strB.AppendLine(@"                      syscolumns AS A ON D.id = A.id LEFT OUTER JOIN");
             strB.AppendLine(@"                      syscomments AS B ON A.cdefault = B.id LEFT OUTER JOIN");
-            strB.AppendLine(@"                      sys.extended_properties ON A.id = sys.extended_properties.major_id AND A.colid = sys.extended_properties.minor_id");
-            strB.AppendLine(@"WHERE     (D.name = @TableName) and sys.extended_properties.value is not null and sys.extended_properties.name='MS_Description'  order by column_id");
+            strB.AppendLine(@"                      sys.extended_properties ON A.id = sys.extended_properties.major_id AND A.colid = sys.extended_properties.minor_id and sys.extended_properties.name='MS_Description'");
+            strB.AppendLine(@"WHERE     (D.name = @TableName) order by A.colid");
 
 
             CommandHelper cmd = this.CreateCommand(strB.ToString());

@@ -45,9 +45,9 @@ namespace PelsaTec.DB
             {
                 factory = System.Data.Common.DbProviderFactories.GetFactory(providerName);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                factory = null;
+                throw ex;
             }
             return factory;
         }

@@ -42,8 +42,8 @@ namespace PelsaTec.DB
                 netTypeName = "system." + netTypeName;
 
 
-            var netType = System.Type.GetType(netTypeName, true, true);
-            return GetDbType(netType);
+            var netType = System.Type.GetType(netTypeName, false, true);
+            return netType == null ? DbType.String : GetDbType(netType);
         }
 
         /// <summary>
@@ -161,7 +161,7 @@ namespace PelsaTec.DB
                 mapping.Add(System.Data.DbType.Single, typeof(float));
                 mapping.Add(System.Data.DbType.String, typeof(string));
                 mapping.Add(System.Data.DbType.StringFixedLength, typeof(string));
-                mapping.Add(System.Data.DbType.Time, typeof(DateTime));
+                mapping.Add(System.Data.DbType.Time, typeof(TimeSpan));
                 mapping.Add(System.Data.DbType.UInt16, typeof(UInt16));
                 mapping.Add(System.Data.DbType.UInt32, typeof(UInt32));
                 mapping.Add(System.Data.DbType.UInt64, typeof(UInt64));
@@ -204,8 +204,8 @@ namespace PelsaTec.DB
                 mapping.Add(System.Data.SqlDbType.SmallMoney, typeof(decimal));
                 mapping.Add(System.Data.SqlDbType.Structured, typeof(object));
                 mapping.Add(System.Data.SqlDbType.Text, typeof(string));
-                mapping.Add(System.Data.SqlDbType.Time, typeof(DateTime));
-                mapping.Add(System.Data.SqlDbType.Timestamp, typeof(DateTime));
+                mapping.Add(System.Data.SqlDbType.Time, typeof(TimeSpan));
+                mapping.Add(System.Data.SqlDbType.Timestamp, typeof(byte[]));
                 mapping.Add(System.Data.SqlDbType.TinyInt, typeof(Int16));
                 mapping.Add(System.Data.SqlDbType.Udt, typeof(object));
                 mapping.Add(System.Data.SqlDbType.UniqueIdentifier, typeof(Guid));
@@ -254,7 +254,7 @@ namespace PelsaTec.DB
                 mapping.Add(MySqlDbType.Set, typeof(string));
                 mapping.Add(MySqlDbType.String, typeof(string));
                 mapping.Add(MySqlDbType.Text, typeof(string));
-                mapping.Add(MySqlDbType.Time, typeof(DateTime));
+                mapping.Add(MySqlDbType.Time, typeof(TimeSpan));
                 mapping.Add(MySqlDbType.Timestamp, typeof(DateTime));
                 mapping.Add(MySqlDbType.TinyBlob, typeof(byte[]));
                 mapping.Add(MySqlDbType.TinyText, typeof(string));
@@ -549,8 +549,8 @@ namespace PelsaTec.DB
                 mapping.Add("sql_variant", typeof(Object));
                 mapping.Add("structured", typeof(Object));
                 mapping.Add("text", typeof(string));
-                mapping.Add("time", typeof(DateTime));
-                mapping.Add("timestamp", typeof(DateTime));
+                mapping.Add("time", typeof(TimeSpan));
+                mapping.Add("timestamp", typeof(byte[]));
                 mapping.Add("tinyint", typeof(Int16));
                 mapping.Add("udt", typeof(Object));
                 mapping.Add("uniqueidentifier", typeof(Guid));
@@ -606,7 +606,7 @@ namespace PelsaTec.DB
                 mapping.Add("string", typeof(string));
                 mapping.Add("smallint", typeof(Int16));
                 mapping.Add("text", typeof(string));
-                mapping.Add("time", typeof(DateTime));
+                mapping.Add("time", typeof(TimeSpan));
                 mapping.Add("timestamp", typeof(DateTime));
                 mapping.Add("tinyblob", typeof(byte[]));
                 mapping.Add("tinyint", typeof(short));
@@ -653,14 +653,14 @@ namespace PelsaTec.DB
                 mapping.Add("ntext", DbType.String);
                 mapping.Add("nvarchar", DbType.String);
                 mapping.Add("real", DbType.Double);
-                mapping.Add("smalldatetime", DbType.Date);
+                mapping.Add("smalldatetime", DbType.DateTime);
                 mapping.Add("smallint", DbType.Int16);
                 mapping.Add("smallmoney", DbType.Decimal);
                 mapping.Add("sql_variant", DbType.Object);
                 mapping.Add("structured", DbType.Object);
                 mapping.Add("text", DbType.String);
                 mapping.Add("time", DbType.Time);
-                mapping.Add("timestamp", DbType.DateTime);
+                mapping.Add("timestamp", DbType.Binary);
                 mapping.Add("tinyint", DbType.Int16);
                 mapping.Add("udt", DbType.Object);
                 mapping.Add("uniqueidentifier", DbType.Guid);

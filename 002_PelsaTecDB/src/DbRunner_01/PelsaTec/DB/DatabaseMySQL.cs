@@ -180,7 +180,7 @@ namespace PelsaTec.DB
             else
             {
                 if (paramName.IndexOf(this._CurInputPrefix) == 0)
-                    return ":" + paramName;
+                    return this.ParamSymboName + paramName;
                 else
                     return this.ParamSymboName + paramName;
             }
@@ -460,7 +460,10 @@ namespace PelsaTec.DB
             try
             {
                 if (cmd.Connection == null)
+                {
                     cmd.Connection = CreateConnection();
+                    return cmd.ExecuteReader(CommandBehavior.CloseConnection);
+                }
                 return cmd.ExecuteReader();
             }
             finally
@@ -1179,9 +1182,9 @@ namespace PelsaTec.DB
 
             sb.AppendLine(string.Format("CASE WHEN b.EXTRA='auto_increment' THEN 1 ELSE 0 END IS_IDENTITY "));
             sb.AppendLine(string.Format("FROM `INFORMATION_SCHEMA`.columns a"));
-            sb.AppendLine(string.Format("INNER JOIN `INFORMATION_SCHEMA`.tables c ON a.table_name = c.table_NAME"));
-            sb.AppendLine(string.Format("LEFT JOIN `INFORMATION_SCHEMA`.COLUMNS b ON a.COLUMN_NAME = b.COLUMN_NAME  AND c.TABLE_NAME=b.TABLE_NAME AND b.COLUMN_KEY Like 'pri%'"));
-            sb.AppendLine(string.Format("WHERE a.TABLE_NAME=@tableName"));
+            sb.AppendLine(string.Format("INNER JOIN `INFORMATION_SCHEMA`.tables c ON a.table_name = c.table_NAME AND a.TABLE_SCHEMA = c.TABLE_SCHEMA"));
+            sb.AppendLine(string.Format("LEFT JOIN `INFORMATION_SCHEMA`.COLUMNS b ON a.COLUMN_NAME = b.COLUMN_NAME  AND c.TABLE_NAME=b.TABLE_NAME AND c.TABLE_SCHEMA=b.TABLE_SCHEMA AND b.COLUMN_KEY Like 'pri%'"));
+            sb.AppendLine(string.Format("WHERE a.TABLE_NAME=@tableName AND a.TABLE_SCHEMA=DATABASE()"));
             sb.AppendLine(string.Format("ORDER BY OID"));
 
             DbCommand cmd = CreateCommand(sb.ToString(), CommandType.Text);

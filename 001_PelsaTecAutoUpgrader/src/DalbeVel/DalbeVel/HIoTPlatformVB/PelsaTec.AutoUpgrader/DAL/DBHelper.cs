@@ -158,7 +158,7 @@ namespace PelsaTec.AutoUpgrader.DAL
             CommandHelper com = db.CreateCommand(sql);
             com.AddParam("VersionNo", currentVersionID);
             object o= db.ExecuteScalar(com.Command);
-            return o == null ? 0 : Convert.ToInt32(o.ToString());
+            return (o == null || o == DBNull.Value) ? 0 : Convert.ToInt32(o.ToString());
         }
 
         /// <summary>
