@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using MySql.Data.MySqlClient;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using Oracle.ManagedDataAccess.Client;
 
 namespace PelsaTec.DB
@@ -18,7 +17,6 @@ namespace PelsaTec.DB
         /// </summary>
         /// <param name="netType">c# data type</param>
         /// <returns>System.Data.DbType</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static DbType GetDbType(Type netType)
         {
             var mapping = NetType2DbTypeMapping;
@@ -32,7 +30,6 @@ namespace PelsaTec.DB
         /// </summary>
         /// <param name="netTypeName">c# data type name, ex. Boolean, String, Datetime, Int, Double, etc.</param>
         /// <returns>System.Data.DbType</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static DbType GetDbType(string netTypeName)
         {
             if (string.IsNullOrEmpty(netTypeName))
@@ -51,7 +48,6 @@ namespace PelsaTec.DB
         /// </summary>
         /// <param name="dbType">The db type.</param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static Type GetNetType(DbType dbType)
         {
             var mapping = DbType2NetTypeMapping;
@@ -67,7 +63,6 @@ namespace PelsaTec.DB
         /// <param name="dbType">The db type.</param>
         /// <param name="returnShortName">if set to <c>true</c> [return short name].</param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static String GetNetType(DbType dbType, bool returnShortName = true)
         {
             var mapping = DbType2NetTypeMapping;
@@ -82,7 +77,6 @@ namespace PelsaTec.DB
         /// </summary>
         public static IDictionary<Type, DbType> NetType2DbTypeMapping
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 IDictionary<Type, DbType> mapping = new Dictionary<Type, DbType>();
@@ -135,7 +129,6 @@ namespace PelsaTec.DB
         /// </summary>
         public static IDictionary<DbType, Type> DbType2NetTypeMapping
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 IDictionary<DbType, Type> mapping = new Dictionary<DbType, Type>();
@@ -177,7 +170,6 @@ namespace PelsaTec.DB
         /// </summary>
         public static IDictionary<System.Data.SqlDbType, Type> SqlDbType2NetTypeMapping
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 IDictionary<System.Data.SqlDbType, Type> mapping = new Dictionary<SqlDbType, Type>();
@@ -223,7 +215,6 @@ namespace PelsaTec.DB
         /// </summary>
         public static IDictionary<MySql.Data.MySqlClient.MySqlDbType, Type> MySqlDbType2NetTypeMapping
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 IDictionary<MySql.Data.MySqlClient.MySqlDbType, Type> mapping = new Dictionary<MySql.Data.MySqlClient.MySqlDbType, Type>();
@@ -277,7 +268,6 @@ namespace PelsaTec.DB
         /// </summary>
         public static IDictionary<OracleDbType, Type> OracleDbType2NetTypeMapping
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 IDictionary<OracleDbType, Type> mapping = new Dictionary<OracleDbType, Type>();
@@ -321,7 +311,6 @@ namespace PelsaTec.DB
         /// </summary>
         /// <param name="msSqlDbType">Database type string representation provided by SqlTypeNames enum.</param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static Type GetNetTypeByMsSql(string msSqlDbType)
         {
             IDictionary<string, System.Type> netTypeOfSqlTypeNameMap = SqlDbTypeName2NetTypeMapping;
@@ -337,7 +326,6 @@ namespace PelsaTec.DB
         /// </summary>
         /// <param name="mySqlDbType">Database type string representation provided by MySql.Data.MySqlClient.MySqlDbTypeNames enum.</param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static Type GetNetTypeByMySql(string mySqlDbType)
         {
             IDictionary<string, System.Type> netTypeOfSqlTypeNameMap = MySqlDbTypeName2NetTypeMapping;
@@ -353,7 +341,6 @@ namespace PelsaTec.DB
         /// </summary>
         /// <param name="oracleDbType">Database type string representation provided by System.Data.OracleClient.OracleTypeNames enum.</param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static Type GetNetTypeByOracle(string oracleDbType)
         {
             IDictionary<string, System.Type> netTypeOfSqlTypeNameMap = OracleDbTypeName2NetTypeMapping;
@@ -369,7 +356,6 @@ namespace PelsaTec.DB
         /// </summary>
         /// <param name="sqlDbTypeName">Database type string representation provided by System.Data.SqlDbType enum.</param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static DbType GetDbTypeByMsSqlType(string sqlDbTypeName)
         {
             IDictionary<string, System.Data.DbType> mapping = SqlDbTypeName2DbTypeMapping;
@@ -384,7 +370,6 @@ namespace PelsaTec.DB
         /// </summary>
         /// <param name="mySqlTypeName">Database type string representation provided by MySqlDbTypeNames enum.</param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static DbType GetDbTypeByMySqlType(string mySqlTypeName)
         {
             IDictionary<string, System.Data.DbType> mapping = MySqlDbTypeName2DbTypeMapping;
@@ -399,7 +384,6 @@ namespace PelsaTec.DB
         /// </summary>
         /// <param name="oracleDbTypeName">Database type string representation provided by System.Data.OracleClient.OracleTypeNames enum.</param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static DbType GetDbTypeByOracleType(string oracleDbTypeName)
         {
             IDictionary<string, System.Data.DbType> mapping = OracleDbTypeName2DbTypeMapping;
@@ -414,7 +398,6 @@ namespace PelsaTec.DB
         /// </summary>
         public static IDictionary<string, Type> OracleDbTypeName2NetTypeMapping
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 IDictionary<string, Type> mapping = new Dictionary<string, Type>();
@@ -467,7 +450,6 @@ namespace PelsaTec.DB
         /// </summary>
         public static IDictionary<string, DbType> OracleDbTypeName2DbTypeMapping
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 IDictionary<string, DbType> mapping = new Dictionary<string, DbType>();
@@ -520,7 +502,6 @@ namespace PelsaTec.DB
         /// </summary>
         public static IDictionary<string, Type> SqlDbTypeName2NetTypeMapping
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 IDictionary<string, Type> mapping = new Dictionary<string, Type>();
@@ -568,7 +549,6 @@ namespace PelsaTec.DB
         /// </summary>
         public static IDictionary<string, Type> MySqlDbTypeName2NetTypeMapping
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 IDictionary<string, Type> mapping = new Dictionary<string, Type>();
@@ -630,7 +610,6 @@ namespace PelsaTec.DB
         /// </summary>
         public static IDictionary<string, DbType> SqlDbTypeName2DbTypeMapping
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 IDictionary<string, DbType> mapping = new Dictionary<string, DbType>();
@@ -678,7 +657,6 @@ namespace PelsaTec.DB
         /// </summary>
         public static IDictionary<string, DbType> MySqlDbTypeName2DbTypeMapping
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 IDictionary<string, DbType> mapping = new Dictionary<string, DbType>();

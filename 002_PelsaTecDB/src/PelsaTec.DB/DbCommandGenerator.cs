@@ -7,7 +7,6 @@ using System.Reflection;
 using System.Collections;
 using System.Data;
 using PelsaTec.DB.Common;
-using System.Runtime.CompilerServices;
 
 namespace PelsaTec.DB
 {
@@ -18,7 +17,6 @@ namespace PelsaTec.DB
     {
         private IDatabase m_db;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public DbCommandGenerator(IDatabase db)
         {
             this.m_db = db;
@@ -33,7 +31,6 @@ namespace PelsaTec.DB
         /// <param name="model">对象类型</param>
         /// <param name="ignoreFields">忽略字段名集合</param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public DbCommand GetInsertCommand(Type model, string[] ignoreFields = null)
         {
             DbCommand cmd = m_db.CreateCommand("", CommandType.Text);
@@ -70,7 +67,6 @@ namespace PelsaTec.DB
         /// <param name="PKs">主键列名</param>        
         /// <param name="ignoreFields">忽略的字段</param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public DbCommand GetUpdateCommand(Type model, string[] PKs, string[] ignoreFields = null)
         {
             DbCommand cmd = m_db.CreateCommand("", CommandType.Text);
@@ -116,7 +112,6 @@ namespace PelsaTec.DB
         /// <param name="model"></param>
         /// <param name="PKs"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public DbCommand GetDeleteCommand(Type model, string[] PKs)
         {
             DbCommand cmd = m_db.CreateCommand("", CommandType.Text);
@@ -149,7 +144,6 @@ namespace PelsaTec.DB
         /// <param name="obj"></param>
         /// <param name="PKs"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public DbCommand GetDeleteCommand<T>(T obj, string[] PKs) where T : new()
         {
             DbCommand cmd = m_db.CreateCommand("", CommandType.Text);
@@ -186,7 +180,6 @@ namespace PelsaTec.DB
         /// <param name="PKs">主键列名</param>        
         /// <param name="ignoreFields">忽略的字段</param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public DbCommand GetUpdateCommand<T>(T obj, string[] PKs, string[] ignoreFields = null) where T : new()
         {
             DbCommand cmd = m_db.CreateCommand("", CommandType.Text);
@@ -236,7 +229,6 @@ namespace PelsaTec.DB
         /// <param name="obj">对象</param>
         /// <param name="ignoreFields">忽略字段名集合</param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public DbCommand GetInsertCommand<T>(T obj, string[] ignoreFields = null) where T : new()
         {
             DbCommand cmd = m_db.CreateCommand("", CommandType.Text);
@@ -271,7 +263,6 @@ namespace PelsaTec.DB
         #endregion
 
         #region 辅助方法
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool IsInterfaceList(Type type)
         {
             if (type == null) return false;
@@ -279,7 +270,6 @@ namespace PelsaTec.DB
             return typeof(IList).IsAssignableFrom(type);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private object getPropertyValue(object obj, PropertyInfo pi)
         {
             object ret = pi.GetValue(obj, null);

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
-using System.Runtime.CompilerServices;
 
 namespace PelsaTec.DB
 {
@@ -19,7 +18,6 @@ namespace PelsaTec.DB
         /// </summary>
         /// <param name="db">数据库类</param>
         /// <param name="tran">事务</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public DbDataUpdate(IDatabase db, DbTransaction tran = null)
         {
             _conn = null;
@@ -30,7 +28,6 @@ namespace PelsaTec.DB
         /// <summary>
         /// 事务开始
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void beginTran()
         {
             if (this._inner || (this._conn == null))
@@ -41,7 +38,6 @@ namespace PelsaTec.DB
         /// <summary>
         /// 提交事务
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void commitTran()
         {
             try
@@ -61,7 +57,6 @@ namespace PelsaTec.DB
         /// <summary>
         /// 事务回滚
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void rollbackTran()
         {
             try
@@ -85,7 +80,6 @@ namespace PelsaTec.DB
         /// <param name="orm">数据对象类型</param>
         /// <param name="PKs">主键</param>
         /// <param name="ignoreFields">忽略更新字段</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public int Update(DataTable dt, Type orm, string[] PKs, string[] ignoreFields)
         {
             int num = 0;
@@ -125,7 +119,6 @@ namespace PelsaTec.DB
         /// </summary>
         /// <param name="ds">数据集</param>
         /// <param name="orms">数据对象集</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public int Update(DataSet ds, List<DbDataUpdateORM> orms)
         {
             if (ds.Tables.Count != orms.Count)
@@ -178,7 +171,6 @@ namespace PelsaTec.DB
         /// <param name="PKs">主键</param>
         /// <param name="ignoreFields">忽略更新的字段</param>
         /// <returns>是否更新成功</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool UpdateObject<T>(T obj, string[] PKs, string[] ignoreFields) where T : new()
         {
             int num = 0;
@@ -211,7 +203,6 @@ namespace PelsaTec.DB
         /// <param name="PKs">主键</param>
         /// <param name="ignoreFields">忽略更新字段</param>
         /// <returns>影响的行数</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public int UpdateList<T>(List<T> list, string[] PKs, string[] ignoreFields) where T : new()
         {
             DbCommandGenerator generator = new DbCommandGenerator(this._db);
@@ -246,7 +237,6 @@ namespace PelsaTec.DB
         /// <param name="obj">对象</param>
         /// <param name="ignoreFields">忽略字段</param>
         /// <returns>是否添加成功</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool AddObject<T>(T obj, params string[] ignoreFields) where T : new()
         {
             int num = 0;
@@ -278,7 +268,6 @@ namespace PelsaTec.DB
         /// <param name="list">数据列表</param>
         /// <param name="ignoreFields">忽略字段</param>
         /// <returns>影响的行数</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public int AddList<T>(List<T> list, string[] ignoreFields) where T : new()
         {
             DbCommandGenerator generator = new DbCommandGenerator(this._db);
@@ -314,7 +303,6 @@ namespace PelsaTec.DB
         /// <param name="obj">数据对象</param>
         /// <param name="PKs">主键字段</param>
         /// <returns>是否删除成功</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool DeleteObject<T>(T obj, string[] PKs) where T : new()
         {
             using (DbConnection connection = ((IAdoFactory)this._db).CreateConnection())
@@ -341,7 +329,6 @@ namespace PelsaTec.DB
         /// <param name="list">数据列表</param>
         /// <param name="PKs">主键</param>
         /// <returns>影响的行数</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public int DeleteList<T>(List<T> list, string[] PKs) where T : new()
         {
             DbCommandGenerator generator = new DbCommandGenerator(this._db);

@@ -4,13 +4,11 @@ using System.Data;
 using System.Data.Common;
 using System.ComponentModel;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 
 namespace PelsaTec.DB
 {
     public static class DbTools
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static T Convert2Object<T>(DbDataReader row) where T : new()
         {
             T obj = Activator.CreateInstance<T>();
@@ -59,7 +57,6 @@ namespace PelsaTec.DB
             }
             return obj;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static T Convert2Object<T>(DataRow row) where T : new()
         {
             T obj = Activator.CreateInstance<T>();

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.CompilerServices;
 
 namespace PelsaTec.DB
 {
@@ -15,7 +14,6 @@ namespace PelsaTec.DB
         /// 初始化数据集
         /// </summary>
         /// <param name="list"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void InitList(List<UserDataSet> list)
         {
             UserDataSetList.list.Clear();
@@ -27,7 +25,6 @@ namespace PelsaTec.DB
         /// <param name="dataSetID"></param>
         /// <param name="IPType"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetConnectionString(string dataSetID, UserDataSetConnect IPType)
         {
             string connectionString = "";
@@ -47,7 +44,6 @@ namespace PelsaTec.DB
         /// 添加
         /// </summary>
         /// <param name="dataset"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void Add(UserDataSet dataset)
         {
             list.Add(dataset);

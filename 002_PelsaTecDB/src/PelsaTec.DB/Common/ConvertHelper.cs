@@ -2,17 +2,14 @@ namespace PelsaTec.DB.Common
 {
     using System;
     using System.Reflection;
-    using System.Runtime.CompilerServices;
 
     internal static class ConvertHelper
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static DateTime GetMaxDate()
         {
             return System.DateTime.Parse("2051/01/01 00:00:00");
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static DateTime ToDateTime(object e)
         {
             DateTime parsed;
@@ -33,7 +30,6 @@ namespace PelsaTec.DB.Common
             return new DateTime(0x7d1, 1, 1);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static decimal ToDecimal(object e)
         {
             if (e == null)
@@ -50,7 +46,6 @@ namespace PelsaTec.DB.Common
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static FieldInfo[] GetAllFields(Type e)
         {
             FieldInfo[] fields = e.GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static | BindingFlags.DeclaredOnly);

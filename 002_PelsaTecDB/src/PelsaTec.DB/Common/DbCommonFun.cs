@@ -1,5 +1,4 @@
 using System.Data;
-using System.Runtime.CompilerServices;
 using PelsaTec.DB.Common;
 
 namespace PelsaTec.DB.Common
@@ -18,7 +17,6 @@ namespace PelsaTec.DB.Common
         /// <returns>
         /// .Net类型名称
         /// </returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string SqlTypeName2DotNetType(string sqlTypeString)
         {
             return DBDataTypes.GetNetTypeByMsSql(sqlTypeString).Name;
@@ -33,7 +31,6 @@ namespace PelsaTec.DB.Common
         /// <returns>
         /// 通用数据类型
         /// </returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static DbType SqlTypeName2DbType(string sqlTypeString)
         {
             return DBDataTypes.GetDbTypeByMsSqlType(sqlTypeString);
@@ -44,7 +41,6 @@ namespace PelsaTec.DB.Common
         /// </summary>
         /// <param name="dotNetTypeString">.Net隐形类型</param>
         /// <returns>通用数据类型</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static DbType DotNetType2DbType(string dotNetTypeString)
         {
             return DBDataTypes.GetDbType(dotNetTypeString);
