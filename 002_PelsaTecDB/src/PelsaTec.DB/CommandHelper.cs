@@ -32,16 +32,12 @@ namespace PelsaTec.DB
         /// <param name="type">类型</param>
         public CommandHelper(IDatabase db, string sql, CommandType type)
         {
-            _db = null;
-            _cmd = null;
             _db = db;
             _cmd = db.CreateCommand(sql, type);
             _paramPrefix = db.ParamSymboName;
         }
         public CommandHelper(DbCommand cmd, string paramPrefix)
         {
-            _db = null;
-            _cmd = null;
             _cmd = cmd;
             _paramPrefix = paramPrefix;
             if (cmd == null)

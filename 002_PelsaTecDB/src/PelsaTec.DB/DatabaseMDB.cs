@@ -33,7 +33,7 @@ namespace PelsaTec.DB
         public CommandHelper CreateCommand(string commandText)
         {
             var database= DatabaseFactory.CreateDatabase(databaseType, this.connectionString);
-            return ((IAdoFactory)database).CreateCommand(commandText);
+            return database.CreateCommand(commandText);
         }
 
         public int CommandTimeout
@@ -194,7 +194,7 @@ namespace PelsaTec.DB
         public DbDataAdapter CreateDataAdapter(AdapterRowUpdatingEvent eventHandler)
         {
             var database= DatabaseFactory.CreateDatabase(databaseType, this.connectionString);
-            return ((IAdoFactory)database).CreateDataAdapter(eventHandler);
+            return database.CreateDataAdapter(eventHandler);
         }
 
         public DbConnection CreateConnection()

@@ -12,7 +12,7 @@ namespace PelsaTec.DB
     {
         private IDatabase _db;
         private Boolean _inner;
-        private DbTransaction _conn;
+        private DbTransaction _tran;
         /// <summary>
         /// 构造函数
         /// </summary>
@@ -20,9 +20,8 @@ namespace PelsaTec.DB
         /// <param name="tran">事务</param>
         public DbDataUpdate(IDatabase db, DbTransaction tran = null)
         {
-            _conn = null;
             this._db = db;
-            this._conn = tran;
+            this._tran = tran;
             this._inner = (tran == null);
         }
         /// <summary>
@@ -30,9 +29,9 @@ namespace PelsaTec.DB
         /// </summary>
         private void beginTran()
         {
-            if (this._inner || (this._conn == null))
+            if (this._inner || (this._tran == null))
             {
-                this._conn = this._db.TransBegin();
+                this._tran = this._db.TransBegin();
             }
         }
         /// <summary>
@@ -42,11 +41,11 @@ namespace PelsaTec.DB
         {
             try
             {
-                if (this._inner && (this._conn != null))
+                if (this._inner && (this._tran != null))
                 {
-                    this._conn.Commit();
-                    this._conn.Dispose();
-                    this._conn = null;
+                    this._tran.Commit();
+                    this._tran.Dispose();
+                    this._tran = null;
                 }
             }
             catch (Exception exception)
@@ -61,11 +60,11 @@ namespace PelsaTec.DB
         {
             try
             {
-                if (this._inner && (this._conn != null))
+                if (this._inner && (this._tran != null))
                 {
-                    this._conn.Rollback();
-                    this._conn.Dispose();
-                    this._conn = null;
+                    this._tran.Rollback();
+                    this._tran.Dispose();
+                    this._tran = null;
                 }
             }
             catch (Exception exception)
@@ -87,16 +86,16 @@ namespace PelsaTec.DB
             {
                 beginTran();
                 DbCommandGenerator generator = new DbCommandGenerator(this._db);
-                DbDataAdapter da = ((IAdoFactory)this._db).CreateDataAdapter();
+                DbDataAdapter da = this._db.CreateDataAdapter();
                 da.UpdateCommand = generator.GetUpdateCommand(orm, PKs, ignoreFields);
                 da.InsertCommand = generator.GetInsertCommand(orm, ignoreFields);
                 da.DeleteCommand = generator.GetDeleteCommand(orm, PKs);
-                da.UpdateCommand.Transaction = this._conn;
-                da.InsertCommand.Transaction = this._conn;
-                da.DeleteCommand.Transaction = this._conn;
-                da.UpdateCommand.Connection = this._conn.Connection;
-                da.InsertCommand.Connection = this._conn.Connection;
-                da.DeleteCommand.Connection = this._conn.Connection;
+                da.UpdateCommand.Transaction = this._tran;
+                da.InsertCommand.Transaction = this._tran;
+                da.DeleteCommand.Transaction = this._tran;
+                da.UpdateCommand.Connection = this._tran.Connection;
+                da.InsertCommand.Connection = this._tran.Connection;
+                da.DeleteCommand.Connection = this._tran.Connection;
                 da.AcceptChangesDuringUpdate = false;
                 num += da.Update(dt);
                 da.Dispose();
@@ -108,10 +107,10 @@ namespace PelsaTec.DB
                 rollbackTran();
                 throw new Exception("乐观并发冲突错误：" + exception.Message);
             }
-            catch (Exception exception2)
+            catch (Exception exception)
             {
                 rollbackTran();
-                throw new Exception("更新表：" + dt.TableName + "时出错：" + exception2.Message);
+                throw new Exception("更新表：" + dt.TableName + "时出错：" + exception.Message);
             }
         }
         /// <summary>
@@ -135,16 +134,16 @@ namespace PelsaTec.DB
                 {
                     tableName = dt.TableName;
                     DbDataUpdateORM orm = orms[ds.Tables.IndexOf(dt)];
-                    DbDataAdapter da = ((IAdoFactory)this._db).CreateDataAdapter();
+                    DbDataAdapter da = this._db.CreateDataAdapter();
                     da.UpdateCommand = generator.GetUpdateCommand(orm.ObjectType, orm.PKs, orm.IgnoreFields);
                     da.InsertCommand = generator.GetInsertCommand(orm.ObjectType, orm.IgnoreFields);
                     da.DeleteCommand = generator.GetDeleteCommand(orm.ObjectType, orm.PKs);
-                    da.UpdateCommand.Transaction = this._conn;
-                    da.InsertCommand.Transaction = this._conn;
-                    da.DeleteCommand.Transaction = this._conn;
-                    da.UpdateCommand.Connection = this._conn.Connection;
-                    da.InsertCommand.Connection = this._conn.Connection;
-                    da.DeleteCommand.Connection = this._conn.Connection;
+                    da.UpdateCommand.Transaction = this._tran;
+                    da.InsertCommand.Transaction = this._tran;
+                    da.DeleteCommand.Transaction = this._tran;
+                    da.UpdateCommand.Connection = this._tran.Connection;
+                    da.InsertCommand.Connection = this._tran.Connection;
+                    da.DeleteCommand.Connection = this._tran.Connection;
                     da.AcceptChangesDuringUpdate = false;
                     num += da.Update(dt);
                     da.Dispose();
@@ -157,10 +156,10 @@ namespace PelsaTec.DB
                 this.rollbackTran();
                 throw new Exception("乐观并发错误：" + exception.Message);
             }
-            catch (Exception exception2)
+            catch (Exception exception)
             {
                 this.rollbackTran();
-                throw new Exception("更新表：" + tableName + "时出错：" + exception2.Message);
+                throw new Exception("更新表：" + tableName + "时出错：" + exception.Message);
             }
         }
         /// <summary>
@@ -174,14 +173,14 @@ namespace PelsaTec.DB
         public bool UpdateObject<T>(T obj, string[] PKs, string[] ignoreFields) where T : new()
         {
             int num = 0;
-            using (DbConnection connection = ((IAdoFactory)this._db).CreateConnection())
+            using (DbConnection connection = this._db.CreateConnection())
             {
                 try
                 {
                     DbCommandGenerator generator = new DbCommandGenerator(this._db);
                     DbCommand cmd = generator.GetUpdateCommand<T>(obj, PKs, ignoreFields);
-                    cmd.Connection = this._conn == null ? connection : this._conn.Connection;
-                    cmd.Transaction = this._conn;
+                    cmd.Connection = this._tran == null ? connection : this._tran.Connection;
+                    cmd.Transaction = this._tran;
                     int count = this._db.ExecuteCommand(cmd);
                     if (count > 0)
                     {
@@ -206,23 +205,23 @@ namespace PelsaTec.DB
         public int UpdateList<T>(List<T> list, string[] PKs, string[] ignoreFields) where T : new()
         {
             DbCommandGenerator generator = new DbCommandGenerator(this._db);
-            int num2 = 0;
+            int num = 0;
             try
             {
                 beginTran();
                 foreach (T item in list)
                 {
                     DbCommand cmd = generator.GetUpdateCommand<T>(item, PKs, ignoreFields);
-                    cmd.Transaction = this._conn;
-                    cmd.Connection = this._conn.Connection;
-                    int num = this._db.ExecuteCommand(cmd);
-                    if (num > 0)
+                    cmd.Transaction = this._tran;
+                    cmd.Connection = this._tran.Connection;
+                    int count = this._db.ExecuteCommand(cmd);
+                    if (count > 0)
                     {
-                        num2 += num;
+                        num += count;
                     }
                 }
                 commitTran();
-                return num2;
+                return num;
             }
             catch (Exception exception)
             {
@@ -240,14 +239,14 @@ namespace PelsaTec.DB
         public bool AddObject<T>(T obj, params string[] ignoreFields) where T : new()
         {
             int num = 0;
-            using (DbConnection connection = ((IAdoFactory)this._db).CreateConnection())
+            using (DbConnection connection = this._db.CreateConnection())
             {
                 try
                 {
                     DbCommandGenerator generator = new DbCommandGenerator(this._db);
                     DbCommand cmd = generator.GetInsertCommand<T>(obj, ignoreFields);
-                    cmd.Connection = this._conn == null ? connection : this._conn.Connection;
-                    cmd.Transaction = this._conn;
+                    cmd.Connection = this._tran == null ? connection : this._tran.Connection;
+                    cmd.Transaction = this._tran;
                     int count = this._db.ExecuteCommand(cmd);
                     if (count > 0)
                     {
@@ -275,16 +274,15 @@ namespace PelsaTec.DB
             this.beginTran();
             try
             {
-                int num2;
                 foreach (T item in list)
                 {
                     DbCommand cmd = generator.GetInsertCommand<T>(item, ignoreFields);
-                    cmd.Transaction = this._conn;
-                    cmd.Connection = this._conn.Connection;
-                    num2 = this._db.ExecuteCommand(cmd);
-                    if (num2 > 0)
+                    cmd.Transaction = this._tran;
+                    cmd.Connection = this._tran.Connection;
+                    int count = this._db.ExecuteCommand(cmd);
+                    if (count > 0)
                     {
-                        num += num2;
+                        num += count;
                     }
                 }
                 this.commitTran();
@@ -305,14 +303,14 @@ namespace PelsaTec.DB
         /// <returns>是否删除成功</returns>
         public bool DeleteObject<T>(T obj, string[] PKs) where T : new()
         {
-            using (DbConnection connection = ((IAdoFactory)this._db).CreateConnection())
+            using (DbConnection connection = this._db.CreateConnection())
             {
                 try
                 {
                     DbCommandGenerator generator = new DbCommandGenerator(this._db);
                     DbCommand cmd = generator.GetDeleteCommand<T>(obj, PKs);
-                    cmd.Connection = this._conn == null ? connection : this._conn.Connection;
-                    cmd.Transaction = this._conn;
+                    cmd.Connection = this._tran == null ? connection : this._tran.Connection;
+                    cmd.Transaction = this._tran;
                     int num = this._db.ExecuteCommand(cmd);
                     return (num > 0);
                 }
@@ -339,12 +337,12 @@ namespace PelsaTec.DB
                 foreach (T item in list)
                 {
                     DbCommand cmd = generator.GetDeleteCommand<T>(item, PKs);
-                    cmd.Transaction = this._conn;
-                    cmd.Connection = this._conn.Connection;
-                    int num2 = this._db.ExecuteCommand(cmd);
-                    if (num2 > 0)
+                    cmd.Transaction = this._tran;
+                    cmd.Connection = this._tran.Connection;
+                    int count = this._db.ExecuteCommand(cmd);
+                    if (count > 0)
                     {
-                        num += num2;
+                        num += count;
                     }
                 }
                 this.commitTran();

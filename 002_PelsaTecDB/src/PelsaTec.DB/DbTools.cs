@@ -20,7 +20,7 @@ namespace PelsaTec.DB
                 Object value = row.GetValue(index);
                 Type fieldType = row.GetFieldType(index);
                 PropertyInfo property = objType.GetProperty(fieldName, BindingFlags.IgnoreCase | BindingFlags.Instance | BindingFlags.Public);
-                if (property != (PropertyInfo) null)
+                if (property != null)
                 {
                     Object converted;
                     if ((property.PropertyType == typeof(DateTime)) && (fieldType == typeof(Byte[])))
@@ -68,7 +68,7 @@ namespace PelsaTec.DB
                 Object value = row[fieldName];
                 Type fieldType = row.Table.Columns[index].DataType;
                 PropertyInfo property = objType.GetProperty(fieldName, BindingFlags.IgnoreCase | BindingFlags.Instance | BindingFlags.Public);
-                if (property != (PropertyInfo) null)
+                if (property != null)
                 {
                     Object converted;
                     if ((property.PropertyType == typeof(DateTime)) && (fieldType == typeof(Byte[])))

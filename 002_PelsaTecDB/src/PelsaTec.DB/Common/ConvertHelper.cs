@@ -7,27 +7,25 @@ namespace PelsaTec.DB.Common
     {
         internal static DateTime GetMaxDate()
         {
-            return System.DateTime.Parse("2051/01/01 00:00:00");
+            return DateTime.Parse("2051/01/01 00:00:00");
         }
 
         internal static DateTime ToDateTime(object e)
         {
             DateTime parsed;
-            DateTime maxDate;
             if (e == null)
             {
-                return new DateTime(0x7d1, 1, 1);
+                return new DateTime(2001, 1, 1);
             }
             if (DateTime.TryParse(e.ToString(), out parsed))
             {
-                maxDate = DateTime.Parse("2051/01/01 00:00:00");
-                if ((parsed < new DateTime(0x7d1, 1, 1)) || (parsed > maxDate))
+                if ((parsed < new DateTime(2001, 1, 1)) || (parsed > GetMaxDate()))
                 {
-                    return new DateTime(0x7d1, 1, 1);
+                    return new DateTime(2001, 1, 1);
                 }
                 return parsed;
             }
-            return new DateTime(0x7d1, 1, 1);
+            return new DateTime(2001, 1, 1);
         }
 
         public static decimal ToDecimal(object e)

@@ -10,22 +10,22 @@ namespace PelsaTec.DB
 {
     public static class DataProviderFactory
     {
-        static Dictionary<DatabaseType, string> dpns = null;
+        static Dictionary<DatabaseType, string> providerNames = null;
         static Dictionary<DatabaseType, DbProviderFactory> factories = null;
         static DataProviderFactory()
         {
-            dpns = new Dictionary<DatabaseType, string>();
+            providerNames = new Dictionary<DatabaseType, string>();
             factories = new Dictionary<DatabaseType, DbProviderFactory>(20);
             {
-                dpns.Add(DatabaseType.SqlServer, "System.Data.SqlClient");
-                dpns.Add(DatabaseType.MySQL, "MySql.Data.MySqlClient");
-                dpns.Add(DatabaseType.Oracle, "Oracle.ManagedDataAccess.Client");
+                providerNames.Add(DatabaseType.SqlServer, "System.Data.SqlClient");
+                providerNames.Add(DatabaseType.MySQL, "MySql.Data.MySqlClient");
+                providerNames.Add(DatabaseType.Oracle, "Oracle.ManagedDataAccess.Client");
             }
         }
 
         internal static string getProvider(DatabaseType e)
         {
-            return dpns[e];
+            return providerNames[e];
         }
         public static DbProviderFactory GetFactory(DatabaseType providerType)
         {
@@ -39,7 +39,7 @@ namespace PelsaTec.DB
 
         private static DbProviderFactory createFactory(DatabaseType e)
         {
-            string providerName = dpns[e];
+            string providerName = providerNames[e];
             DbProviderFactory factory = null;
             try
             {
