@@ -73,8 +73,8 @@ namespace PelsaTec.AutoUpgrader.Tests
             Assert.Equal(new[] { FileLocation.AppPath, @"sub\a.dll" }, FileLocation.Split(FileLocation.AppPath + @"\sub\a.dll"));
             Assert.Equal(new[] { FileLocation.AppPath, @"a.dll" }, FileLocation.Split(FileLocation.AppPath + Path.Combine(@"\", "a.dll")));
             Assert.Equal(new[] { "a.dll" }, FileLocation.Split("a.dll"));
-            Assert.Equal(@"sub\a.dll", FileLocation.dBoBNWkGEi(FileLocation.AppPath + @"\sub\a.dll"));
-            Assert.Equal("", FileLocation.dBoBNWkGEi(null));
+            Assert.Equal(@"sub\a.dll", FileLocation.GetRelativePath(FileLocation.AppPath + @"\sub\a.dll"));
+            Assert.Equal("", FileLocation.GetRelativePath(null));
         }
     }
 }

@@ -39,7 +39,7 @@ namespace PelsaTec.AutoUpgrader.Tests
             {
                 Named<ComboBox>(f, "cmbDBType").Text = Server.Env("PELSATEC_TEST_DBTYPE");
                 Named<TextBox>(f, "txtServer").Text = Server.Env("PELSATEC_DB_HOST");
-                Named<TextBox>(f, "txtHFService").Text = Server.Env("PELSATEC_TEST_PORT");
+                Named<TextBox>(f, "txtPort").Text = Server.Env("PELSATEC_TEST_PORT");
                 Named<TextBox>(f, "txtSQLDB").Text = Server.Env("PELSATEC_DB_NAME");
                 Named<TextBox>(f, "txtUserId").Text = Server.Env("PELSATEC_DB_USER");
                 Named<TextBox>(f, "txtPassword").Text = Server.Env("PELSATEC_DB_PASSWORD");

@@ -37,7 +37,7 @@ namespace PelsaTec.AutoUpgrader
         /// <summary>
         /// 文件位置的相对路径（回滚记录用）
         /// </summary>
-        public static string dBoBNWkGEi(string location)
+        public static string GetRelativePath(string location)
         {
             string[] ss = Split(location);
             return ss[ss.Length - 1];

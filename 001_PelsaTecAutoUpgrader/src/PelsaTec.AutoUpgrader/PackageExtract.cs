@@ -29,7 +29,7 @@ namespace PelsaTec.AutoUpgrader
             foreach (PackageFileItem item in package.Files)
             {
                 count++;
-                string relative = FileLocation.dBoBNWkGEi(item.FileLocation).Replace('\\', Path.DirectorySeparatorChar);
+                string relative = FileLocation.GetRelativePath(item.FileLocation).Replace('\\', Path.DirectorySeparatorChar);
                 string target = Path.Combine(rootPath, relative);
                 try
                 {

@@ -9,7 +9,7 @@ namespace PelsaTec.AutoUpgrader
     {
         /// <summary>
         /// </summary>
-        internal static void AsdfasF()
+        internal static void TestCmdDeleteFile()
         {
             string path = @"D:\Myprojects\PelsaTec\PelsaTec\VS2010\PelsaTec.AutoUpdater\PackageDll.config";
             new CmdDeleteFile(path).Execute();

@@ -118,7 +118,7 @@ namespace PelsaTec.AutoUpgrader
                 SourceFile = originalFile,
                 DestFile = destName,
                 CreationTime = DateTime.Now,
-                Location = FileLocation.dBoBNWkGEi(file.FileLocation)
+                Location = FileLocation.GetRelativePath(file.FileLocation)
             };
             if (File.Exists(originalFile)) rbFile.Type = RollbackFileType.Replace;
             else rbFile.Type = RollbackFileType.NewFile;

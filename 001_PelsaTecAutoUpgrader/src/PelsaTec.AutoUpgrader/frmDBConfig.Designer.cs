@@ -29,7 +29,7 @@ namespace PelsaTec.AutoUpgrader
 		private Label label10;
 		private Label label16;
 		private Label label15;
-		private TextBox txtHFService;
+		private TextBox txtPort;
 		private Label label14;
 		private ComboBox cmbDBType;
 		private Label label9;
@@ -70,7 +70,7 @@ namespace PelsaTec.AutoUpgrader
 			this.cmbSystemName = new ComboBox();
 			this.cmbDBType = new ComboBox();
 			this.label10 = new Label();
-			this.txtHFService = new TextBox();
+			this.txtPort = new TextBox();
 			this.label16 = new Label();
 			this.label15 = new Label();
 			this.label14 = new Label();
@@ -106,7 +106,7 @@ namespace PelsaTec.AutoUpgrader
 			this.groupBox2.Controls.Add(this.cmbSystemName);
 			this.groupBox2.Controls.Add(this.cmbDBType);
 			this.groupBox2.Controls.Add(this.label10);
-			this.groupBox2.Controls.Add(this.txtHFService);
+			this.groupBox2.Controls.Add(this.txtPort);
 			this.groupBox2.Controls.Add(this.label16);
 			this.groupBox2.Controls.Add(this.label15);
 			this.groupBox2.Controls.Add(this.label14);
@@ -219,14 +219,14 @@ namespace PelsaTec.AutoUpgrader
 			this.label10.TabIndex = 36;
 			this.label10.Text = "端口：";
 			//
-			//txtHFService
+			//txtPort
 			//
-			this.txtHFService.Location = new Point(121, 114);
-			this.txtHFService.Margin = new Padding(4, 5, 4, 5);
-			this.txtHFService.Name = "txtHFService";
-			this.txtHFService.Size = new Size(223, 24);
-			this.txtHFService.TabIndex = 35;
-			this.txtHFService.Text = "8080";
+			this.txtPort.Location = new Point(121, 114);
+			this.txtPort.Margin = new Padding(4, 5, 4, 5);
+			this.txtPort.Name = "txtPort";
+			this.txtPort.Size = new Size(223, 24);
+			this.txtPort.TabIndex = 35;
+			this.txtPort.Text = "8080";
 			//
 			//label16
 			//

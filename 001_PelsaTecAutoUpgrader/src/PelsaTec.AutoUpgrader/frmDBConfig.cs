@@ -24,7 +24,7 @@ namespace PelsaTec.AutoUpgrader
 				txtUserId.Text = UpgraderConfig.Default.SQLUserID;
 				txtSQLDB.Text = UpgraderConfig.Default.SQLServerDB;
 				cmbDBType.Text = UpgraderConfig.Default.DatabaseType;
-				txtHFService.Text = UpgraderConfig.Default.Port.ToString();
+				txtPort.Text = UpgraderConfig.Default.Port.ToString();
 				cmbSystemName.Text = UpgraderConfig.Default.SystemName;
 				chkRandom.Checked = UpgraderConfig.Default.ForcedUpdate;
 				chkRollback.Checked = UpgraderConfig.Default.Rollback;
@@ -47,7 +47,7 @@ namespace PelsaTec.AutoUpgrader
 				UpgraderConfig.Default.SQLUserID = txtUserId.Text;
 				UpgraderConfig.Default.SQLServerDB = txtSQLDB.Text;
 				UpgraderConfig.Default.DatabaseType = cmbDBType.Text;
-				UpgraderConfig.Default.Port = int.Parse(txtHFService.Text);
+				UpgraderConfig.Default.Port = int.Parse(txtPort.Text);
 				UpgraderConfig.Default.SystemName = cmbSystemName.Text;
 				UpgraderConfig.Default.SystemList = UpgraderConfig.AppendSystemName(cmbSystemName.Text);
 				UpgraderConfig.Default.ForcedUpdate = chkRandom.Checked;
@@ -70,7 +70,7 @@ namespace PelsaTec.AutoUpgrader
 			UpgraderConfig.Default.SQLUserID = txtUserId.Text;
 			UpgraderConfig.Default.SQLServerDB = txtSQLDB.Text;
 			UpgraderConfig.Default.DatabaseType = cmbDBType.Text;
-			UpgraderConfig.Default.Port = int.Parse(txtHFService.Text);
+			UpgraderConfig.Default.Port = int.Parse(txtPort.Text);
 			UpgraderConfig.Default.SystemName = cmbSystemName.Text;
 
 			DownloaderDB db = new DownloaderDB();
