@@ -27,7 +27,6 @@ namespace PelsaTec.AutoUpgrader
         private System.Windows.Forms.TextBox txtCmdProgram;
         private System.Windows.Forms.Panel pnlBottom;
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private frmPackingCommand()
         {
             //
@@ -36,7 +35,6 @@ namespace PelsaTec.AutoUpgrader
             InitializeComponent();
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static List<PackageFile> Execute()
         {
             frmPackingCommand frm = new frmPackingCommand();
@@ -45,29 +43,27 @@ namespace PelsaTec.AutoUpgrader
             
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private List<PackageFile> GetPackageFiles()
         {
             List<PackageFile> list = new List<PackageFile>();
             if (this.txtCmdDelete.Text.Trim() != "")
             {
-                PackageFile ver10 = new PackageFile(PackageFile.GeneratePackageVersion());
-                ver10.PackageType = PackageType.Command;
-                ver10.Remark = "执行删除操作";
-                ver10.Files.Add(new CmdDeleteFile(this.txtCmdDelete.Text.Trim()));
-                list.Add(ver10);
+                PackageFile deletePackage = new PackageFile(PackageFile.GeneratePackageVersion());
+                deletePackage.PackageType = PackageType.Command;
+                deletePackage.Remark = "执行删除操作";
+                deletePackage.Files.Add(new CmdDeleteFile(this.txtCmdDelete.Text.Trim()));
+                list.Add(deletePackage);
             }
             if (this.txtCmdProgram.Text.Trim() != "" && System.IO.File.Exists(this.txtCmdProgram.Text))
             {
-                PackageFile ver11 = new PackageFile(PackageFile.GeneratePackageVersion());
-                ver11.PackageType = PackageType.Command;
-                ver11.Remark = "执行程序操作";
-                ver11.Files.Add(new CmdRunProgram(this.txtCmdProgram.Text.Trim()));
-                list.Add(ver11);
+                PackageFile programPackage = new PackageFile(PackageFile.GeneratePackageVersion());
+                programPackage.PackageType = PackageType.Command;
+                programPackage.Remark = "执行程序操作";
+                programPackage.Files.Add(new CmdRunProgram(this.txtCmdProgram.Text.Trim()));
+                list.Add(programPackage);
             }
             return list;
         }
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void btnGenerate_Click(object sender, EventArgs e)
         {
             StringBuilder msg = new StringBuilder();
@@ -97,7 +93,6 @@ namespace PelsaTec.AutoUpgrader
             }
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void btnBrowse_Click(object sender, EventArgs e)
         {
             OpenFileDialog ofd = new OpenFileDialog();
@@ -105,13 +100,11 @@ namespace PelsaTec.AutoUpgrader
             if (System.Windows.Forms.DialogResult.OK == ofd.ShowDialog())
                 this.txtCmdProgram.Text = ofd.FileName;
         }
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void btnClose_Click(object sender, EventArgs e)
         {
             this.Close();
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected override void Dispose(bool disposing)
         {
             if (disposing && (components != null))
@@ -121,7 +114,6 @@ namespace PelsaTec.AutoUpgrader
             base.Dispose(disposing);
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void InitializeComponent()
         {
             this.txtCmdDelete = new System.Windows.Forms.TextBox();
