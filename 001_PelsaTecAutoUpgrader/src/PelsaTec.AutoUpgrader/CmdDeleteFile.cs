@@ -18,7 +18,6 @@ namespace PelsaTec.AutoUpgrader
         }
         public CmdDeleteFile(string script)
         {
-            this.Script = "";
             this.Script = script;
         }
         public bool Execute()
@@ -30,28 +29,24 @@ namespace PelsaTec.AutoUpgrader
                 {
                     "|", "\r\n", "\n"
                 }, StringSplitOptions.RemoveEmptyEntries);
-                string[] array = texts;
-                for (int i = 0; i < array.Length; i++)
+                foreach (string text in texts)
                 {
-                    string text = array[i];
-                    string text2 = System.IO.Path.Combine(Application.StartupPath, text);
-                    if (text2.IndexOf("*") > 0)
+                    string path = Path.Combine(Application.StartupPath, text);
+                    if (path.IndexOf("*") > 0)
                     {
-                        string directoryName = System.IO.Path.GetDirectoryName(text2);
-                        string fileName = System.IO.Path.GetFileName(text2);
-                        if (!System.IO.Directory.Exists(directoryName))
+                        string directoryName = Path.GetDirectoryName(path);
+                        string fileName = Path.GetFileName(path);
+                        if (!Directory.Exists(directoryName))
                         {
                             continue;
                         }
-                        string[] files = System.IO.Directory.GetFiles(directoryName, fileName);
-                        string[] array2 = files;
-                        for (int j = 0; j < array2.Length; j++)
+                        string[] files = Directory.GetFiles(directoryName, fileName);
+                        foreach (string file in files)
                         {
-                            string text3 = array2[j];
                             try
                             {
-                                UpgraderLog.AddLog("delete file:" + text3);
-                                System.IO.File.Delete(text3);
+                                UpgraderLog.AddLog("delete file:" + file);
+                                File.Delete(file);
                             }
                             catch
                             {
@@ -60,19 +55,17 @@ namespace PelsaTec.AutoUpgrader
                     }
                     else
                     {
-                        if (System.IO.File.Exists(text2))
+                        if (File.Exists(path))
                         {
-                            System.IO.File.Delete(text2);
+                            File.Delete(path);
                         }
                     }
                 }
-                bool result = true;
-                return result;
+                return true;
             }
             catch
             {
-                bool result = false;
-                return result;
+                return false;
             }
         }
     }

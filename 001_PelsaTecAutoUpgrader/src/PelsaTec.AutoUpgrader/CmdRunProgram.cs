@@ -16,35 +16,33 @@ namespace PelsaTec.AutoUpgrader
         public CmdRunProgram(string programFile)
         {
             this.LoadProgramCodeFromFile(programFile);
-            base.FileName = System.IO.Path.GetFileName(programFile);
-            base.CreateDate = System.DateTime.Now;
+            this.FileName = Path.GetFileName(programFile);
+            this.CreateDate = DateTime.Now;
         }
         private void LoadProgramCodeFromFile(string fileName)
         {
-            using (System.IO.FileStream fs = System.IO.File.OpenRead(fileName))
+            using (FileStream fs = File.OpenRead(fileName))
             {
                 byte[] buffer = new byte[fs.Length];
                 fs.Read(buffer, 0, (int)fs.Length);
-                base.FileBody = buffer;
-                base.FileSize = buffer.Length;
+                this.FileBody = buffer;
+                this.FileSize = buffer.Length;
             }
         }
         public bool Execute()
         {
             try
             {
-                string text = "runTempProgram" + System.Guid.NewGuid().ToString().Replace("-", "") + System.IO.Path.GetExtension(base.FileName);
-                string text2 = System.IO.Path.Combine(Application.StartupPath, text);
-                System.IO.File.WriteAllBytes(text2, base.FileBody);
-                UpgraderLog.AddLog("运行临时程序:" + text2);
-                System.Diagnostics.Process.Start(text2);
-                bool result = true;
-                return result;
+                string fileName = "runTempProgram" + Guid.NewGuid().ToString().Replace("-", "") + Path.GetExtension(this.FileName);
+                string path = Path.Combine(Application.StartupPath, fileName);
+                File.WriteAllBytes(path, this.FileBody);
+                UpgraderLog.AddLog("运行临时程序:" + path);
+                System.Diagnostics.Process.Start(path);
+                return true;
             }
             catch
             {
-                bool result = false;
-                return result;
+                return false;
             }
         }
     }

@@ -1,5 +1,4 @@
 namespace PelsaTec.AutoUpgrader.Internal {
-	using System.Runtime.CompilerServices;
 	using System.Runtime.InteropServices;
 	
 	[StructLayout(LayoutKind.Sequential)]
@@ -7,17 +6,14 @@ namespace PelsaTec.AutoUpgrader.Internal {
 	{
 		private static bool initialized;
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		static InitializationHelper()
 		{
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public InitializationHelper()
 		{
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static void Initialize()
 		{
 		}
