@@ -156,8 +156,6 @@ namespace PelsaTec.AutoUpgrader
         /// </summary>
         public static void ExecuteByMainProgramCall(IDownloader downloader, string[] args)
         {
-            string fileName = Path.GetFileName(Application.ExecutablePath);
-
             if (args.Length == 2 && args[0] == "state") //state EJ15ME1.txt
             {
                 //只返回服务器上提交的更新包数量
