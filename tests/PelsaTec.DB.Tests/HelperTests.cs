@@ -32,6 +32,7 @@ namespace PelsaTec.DB.Tests
         {
             Assert.Equal("Server=a;Connect Timeout=15;", DatabaseFactory.CreateMySqlDatabase("Server=a").ConnectionString);
             Assert.Equal("Server=a;Connect Timeout=15;Uid=u;", DatabaseFactory.CreateDatabase("MySQL", "Server=a;connect timeout=5;Uid=u").ConnectionString);
+            Assert.Equal("Connect Timeout=15;Server=a;", DatabaseFactory.CreateDatabase("MySQL", "Connect Timeout=5;Server=a").ConnectionString);
             Assert.Equal("Data Source=x", DatabaseFactory.CreateOracleDatabase("Data Source=x").ConnectionString);
         }
 
@@ -144,6 +145,13 @@ namespace PelsaTec.DB.Tests
             Assert.Equal(7, item.ID);
             Assert.Equal(0m, item.Price);
             Assert.Equal(when, item.Created);
+            table.Rows.Add(8L, "y", "1", DBNull.Value);
+            Assert.Equal(default(DateTime), DbTools.Convert2Object<ut_item>(table.Rows[1]).Created);
+            using (DataTableReader reader = table.CreateDataReader())
+            {
+                Assert.True(reader.Read() && reader.Read());
+                Assert.Equal(default(DateTime), DbTools.Convert2Object<ut_item>(reader).Created);
+            }
 
             var dated = new DataTable();
             dated.Columns.Add("Created", typeof(DateTime));

@@ -118,7 +118,7 @@ namespace PelsaTec.DB
         /// </summary>
         internal static void AddConnectionTimeOut(ref string connectionString, int defaultValue)
         {
-            if (connectionString.ToLower().IndexOf(PelsaTec.DB.Constants.Keys.Connect_Timeout.ToLower(), 0) <= 0)
+            if (connectionString.ToLower().IndexOf(PelsaTec.DB.Constants.Keys.Connect_Timeout.ToLower(), 0) < 0)
             {
                 connectionString += ";" + PelsaTec.DB.Constants.Keys.Connect_Timeout + "=" + defaultValue.ToString() + ";";
             }

@@ -23,7 +23,7 @@ namespace PelsaTec.DB
                 if (property != null)
                 {
                     Object converted;
-                    if ((property.PropertyType == typeof(DateTime)) && (fieldType == typeof(Byte[])))
+                    if ((property.PropertyType == typeof(DateTime)) && (fieldType == typeof(Byte[])) && (value != DBNull.Value))
                     {
                         Int64 binary = Math.Abs(BitConverter.ToInt64((Byte[]) value, 0));
                         DateTime date = DateTime.FromBinary(binary);
@@ -71,7 +71,7 @@ namespace PelsaTec.DB
                 if (property != null)
                 {
                     Object converted;
-                    if ((property.PropertyType == typeof(DateTime)) && (fieldType == typeof(Byte[])))
+                    if ((property.PropertyType == typeof(DateTime)) && (fieldType == typeof(Byte[])) && (value != DBNull.Value))
                     {
                         Int64 binary = Math.Abs(BitConverter.ToInt64((Byte[]) value, 0));
                         DateTime date = DateTime.FromBinary(binary);
