@@ -110,10 +110,11 @@ namespace PelsaTec.DB.Tests
             Assert.Equal(1, new DbDataUpdate(db).Update(files, typeof(ut_file), new[] { "ID" }, null));
             Assert.Equal(new byte[] { 3 }, db.ExecuteReader<ut_file>("select * from ut_file").FileBody);
 
-            int updating = 0;
+            int updating = 0, otherUpdating = 0;
             using (DbConnection conn = db.CreateConnection())
             {
                 DbDataAdapter adapter = db.CreateDataAdapter((sender, arg) => updating++);
+                db.CreateDataAdapter((sender, arg) => otherUpdating++);
                 adapter.UpdateCommand = new DbCommandGenerator(db).GetUpdateCommand(typeof(ut_file), new[] { "ID" });
                 adapter.UpdateCommand.Connection = conn;
                 files.AcceptChanges();
@@ -121,6 +122,7 @@ namespace PelsaTec.DB.Tests
                 Assert.Equal(1, adapter.Update(files));
             }
             Assert.Equal(1, updating);
+            Assert.Equal(0, otherUpdating);
         }
 
         [Theory]

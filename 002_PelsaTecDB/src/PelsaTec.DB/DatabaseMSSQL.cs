@@ -246,14 +246,14 @@ namespace PelsaTec.DB
 
             SqlDataAdapter adapter = new SqlDataAdapter();
             
-            adapter.RowUpdating += new SqlRowUpdatingEventHandler(_RowUpdatingEvent);
+            adapter.RowUpdating += (sender, e) => _RowUpdatingEvent(eventHandler, sender, e);
             return adapter;
         }
 
-        private void _RowUpdatingEvent(object sender, SqlRowUpdatingEventArgs e)
+        private void _RowUpdatingEvent(AdapterRowUpdatingEvent eventHandler, object sender, SqlRowUpdatingEventArgs e)
         {
-            if (this._MyRowUpdatingEvent != null)
-                this._MyRowUpdatingEvent(sender, e);
+            if (eventHandler != null)
+                eventHandler(sender, e);
         }
         #endregion
 

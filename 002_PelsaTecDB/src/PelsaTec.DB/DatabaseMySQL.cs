@@ -314,17 +314,17 @@ namespace PelsaTec.DB
             DbDataAdapter adapter = new MySql.Data.MySqlClient.MySqlDataAdapter();
 
             //添加事件，这个事件主要用于更新，批量更新的时候可以通过这个事件获取每个影响行数
-            ((MySql.Data.MySqlClient.MySqlDataAdapter)adapter).RowUpdating += new MySql.Data.MySqlClient.MySqlRowUpdatingEventHandler(OnRowUpdatingEvent);
+            ((MySql.Data.MySqlClient.MySqlDataAdapter)adapter).RowUpdating += (sender, args) => OnRowUpdatingEvent(eventHandler, sender, args);
             return adapter;
         }
 
         /// <summary>
         /// 这个事件主要用于更新，批量更新的时候可以通过这个事件获取每个影响行数
         /// </summary>
-        private void OnRowUpdatingEvent(object sender, MySql.Data.MySqlClient.MySqlRowUpdatingEventArgs args)
+        private void OnRowUpdatingEvent(AdapterRowUpdatingEvent eventHandler, object sender, MySql.Data.MySqlClient.MySqlRowUpdatingEventArgs args)
         {
-            if (_MyRowUpdatingEvent != null)
-                _MyRowUpdatingEvent(sender, args);
+            if (eventHandler != null)
+                eventHandler(sender, args);
         }
 
         /// <summary>

@@ -128,14 +128,14 @@ namespace PelsaTec.DB
         {
             _MyRowUpdatingEvent = eventHandler;
             OracleDataAdapter adp = new OracleDataAdapter();
-            adp.RowUpdating += new OracleRowUpdatingEventHandler(_RowUpdatingEventHandler);
+            adp.RowUpdating += (sender, e) => _RowUpdatingEventHandler(eventHandler, sender, e);
             return adp;
         }
 
-        private void _RowUpdatingEventHandler(object sender, OracleRowUpdatingEventArgs e)
+        private void _RowUpdatingEventHandler(AdapterRowUpdatingEvent eventHandler, object sender, OracleRowUpdatingEventArgs e)
         {
-            if (this._MyRowUpdatingEvent != null)
-                this._MyRowUpdatingEvent(sender, e);
+            if (eventHandler != null)
+                eventHandler(sender, e);
         }
 
         public DbParameter CreateParameter(string parameterName, object parameterValue)
@@ -670,12 +670,14 @@ namespace PelsaTec.DB
         {
             try
             {
-                OracleCommand cmd = new OracleCommand("construct.setContext");
-                cmd.Connection = connection;
-                cmd.CommandType = CommandType.StoredProcedure;
-                cmd.Parameters.Add("pCONTEXTAS", CurrentUserID);
-                int result = cmd.ExecuteNonQuery();
-                return result;
+                using (OracleCommand cmd = new OracleCommand("construct.setContext"))
+                {
+                    cmd.Connection = connection;
+                    cmd.CommandType = CommandType.StoredProcedure;
+                    cmd.Parameters.Add("pCONTEXTAS", CurrentUserID);
+                    int result = cmd.ExecuteNonQuery();
+                    return result;
+                }
             }
             catch (Exception ex)
             {
