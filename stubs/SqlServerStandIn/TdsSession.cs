@@ -294,12 +294,15 @@ namespace SqlServerStandIn
         }
 
         /// <summary>
-        /// The smallest rewrites for what MariaDB does not know: getdate(), select top N, master..sysdatabases.
+        /// The smallest rewrites for what MariaDB does not know: getdate(), select top N, master..sysdatabases,
+        /// [db]..sysobjects (the tables of another database).
         /// </summary>
         public static string ToMariaDb(string sql)
         {
             sql = Regex.Replace(sql, @"\bgetdate\s*\(\s*\)", "now()", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"\bmaster\.\.sysdatabases\b", "master.sysdatabases", RegexOptions.IgnoreCase);
+            sql = Regex.Replace(sql, @"\[([^\]]+)\]\.\.sysobjects\b", m => "(select TABLE_NAME name, if(TABLE_TYPE = 'VIEW', 'V', 'U') xtype from information_schema.TABLES where TABLE_SCHEMA = '"
+                + m.Groups[1].Value.Replace("'", "''") + "') sysobjects", RegexOptions.IgnoreCase);
             Match top = Regex.Match(sql, @"^\s*select\s+top\s+(\d+)\s", RegexOptions.IgnoreCase);
             if (top.Success) sql = "select " + sql.Substring(top.Length) + " limit " + top.Groups[1].Value;
             return sql;

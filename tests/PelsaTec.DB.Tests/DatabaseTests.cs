@@ -179,6 +179,7 @@ namespace PelsaTec.DB.Tests
             IDatabase db = Open("SqlServer");
 
             Assert.Contains(db.meta_GetTableNames().Rows.Cast<DataRow>(), r => r["TableName"].ToString() == "ut_item");
+            Assert.DoesNotContain(db.meta_GetTableNames("master").Rows.Cast<DataRow>(), r => r["TableName"].ToString() == "ut_item");
             Assert.Contains(db.meta_GetDatabaseList().Rows.Cast<DataRow>(), r => r["name"].ToString() == TestDb.Name);
         }
 

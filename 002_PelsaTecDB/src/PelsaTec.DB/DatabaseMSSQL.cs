@@ -930,7 +930,7 @@ namespace PelsaTec.DB
         /// </summary>
         public DataTable meta_GetTableNames(string dbName = "")
         {
-            string sql = @"select name TableName from sysobjects where xtype='U' order by name";
+            string sql = @"select name TableName from " + (string.IsNullOrWhiteSpace(dbName) ? "" : "[" + dbName.Replace("]", "]]") + "]..") + "sysobjects where xtype='U' order by name";
             return this.GetTable(sql, "");
         }
 
