@@ -30,13 +30,15 @@ namespace PelsaTec.AutoUpgrader.Tests
         }
 
         /// <summary>
-        /// First run: no UpgraderClient.ini. The settings are typed in, diagnosed, a system is added, all saved.
+        /// First run: no UpgraderClient.ini. Diagnosed with no port, then the settings are typed in, diagnosed, a system is added, all saved.
         /// </summary>
         public static void Settings()
         {
             On("frmMain", f => { Click(f, "btnConfig"); f.Close(); });
             On("frmDBConfig", f =>
             {
+                Named<TextBox>(f, "txtPort").Text = "";
+                Click(f, "btnDiagnose");
                 Named<ComboBox>(f, "cmbDBType").Text = Server.Env("PELSATEC_TEST_DBTYPE");
                 Named<TextBox>(f, "txtServer").Text = Server.Env("PELSATEC_DB_HOST");
                 Named<TextBox>(f, "txtPort").Text = Server.Env("PELSATEC_TEST_PORT");
@@ -59,9 +61,9 @@ namespace PelsaTec.AutoUpgrader.Tests
                 Click(f, "btnClose");
             });
             UpgraderController.Run(new string[0]);
-            Assert.Equal(3, Messages.Count);
+            Assert.Equal(4, Messages.Count);
             Assert.StartsWith("数据库配置错误", Messages[0]);
-            Assert.Equal(new[] { "连接数据库成功！", "保存成功！" }, Messages.Skip(1));
+            Assert.Equal(new[] { "连接数据库成功！", "保存成功！" }, Messages.Skip(2));
         }
 
         /// <summary>
@@ -86,15 +88,18 @@ namespace PelsaTec.AutoUpgrader.Tests
         /// </summary>
         public static void PublishPackages()
         {
+            Form packingCommand = null, editItem = null;
             On("frmMain", f => { Click(f, "btnCommandPatch"); Click(f, "btnFilePatch"); f.Close(); });
             On("frmPackingCommand", f =>
             {
+                packingCommand = f;
                 Named<TextBox>(f, "txtCmdDelete").Text = "old1.txt" + Environment.NewLine + "old2.txt";
                 Click(f, "btnGenerate");
             });
             On("FileDialog", f => ChooseFile(f, Here("payload/hello.txt")));
             On("frmPackingEditItem", f =>
             {
+                editItem = f;
                 Assert.Equal(FileLocation.AppPath, Named<ComboBox>(f, "cbPath").Text);
                 Assert.Equal("hello.txt", Named<TextBox>(f, "txFileName").Text);
                 Named<TextBox>(f, "txFileName").Text = @"sub\hello.txt";
@@ -102,6 +107,7 @@ namespace PelsaTec.AutoUpgrader.Tests
             });
             UpgraderController.Run(new string[0]);
             Assert.Equal(new[] { "上传补丁文件：执行删除操作" + Environment.NewLine, "上传补丁文件：文件补丁" }, Messages);
+            Assert.True(packingCommand.IsDisposed && editItem.IsDisposed);
         }
 
         /// <summary>

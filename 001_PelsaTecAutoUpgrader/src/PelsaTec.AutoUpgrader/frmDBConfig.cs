@@ -65,25 +65,32 @@ namespace PelsaTec.AutoUpgrader
 
 		private void btnDiagnose_Click(object sender, EventArgs e)
 		{
-			UpgraderConfig.Default.SQLPassword = txtPassword.Text;
-			UpgraderConfig.Default.SQLServerIP = txtServer.Text;
-			UpgraderConfig.Default.SQLUserID = txtUserId.Text;
-			UpgraderConfig.Default.SQLServerDB = txtSQLDB.Text;
-			UpgraderConfig.Default.DatabaseType = cmbDBType.Text;
-			UpgraderConfig.Default.Port = int.Parse(txtPort.Text);
-			UpgraderConfig.Default.SystemName = cmbSystemName.Text;
+			try
+			{
+				UpgraderConfig.Default.SQLPassword = txtPassword.Text;
+				UpgraderConfig.Default.SQLServerIP = txtServer.Text;
+				UpgraderConfig.Default.SQLUserID = txtUserId.Text;
+				UpgraderConfig.Default.SQLServerDB = txtSQLDB.Text;
+				UpgraderConfig.Default.DatabaseType = cmbDBType.Text;
+				UpgraderConfig.Default.Port = int.Parse(txtPort.Text);
+				UpgraderConfig.Default.SystemName = cmbSystemName.Text;
 
-			DownloaderDB db = new DownloaderDB();
-			if (db.TestConnection())
-			{
-				UpgraderConfig.WriteConfig(UpgraderConfig.Default);
-				DBHelper.InitDatabase(UpgraderConfig.Default);
-				LoadSystemNames(false);
-				Msg.ShowInformation("连接数据库成功！");
+				DownloaderDB db = new DownloaderDB();
+				if (db.TestConnection())
+				{
+					UpgraderConfig.WriteConfig(UpgraderConfig.Default);
+					DBHelper.InitDatabase(UpgraderConfig.Default);
+					LoadSystemNames(false);
+					Msg.ShowInformation("连接数据库成功！");
+				}
+				else
+				{
+					Msg.ShowError("连接数据库失败！");
+				}
 			}
-			else
+			catch (Exception ex)
 			{
-				Msg.ShowError("连接数据库失败！");
+				Msg.ShowException(ex);
 			}
 		}
 

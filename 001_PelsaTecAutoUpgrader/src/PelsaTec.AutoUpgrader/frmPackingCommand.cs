@@ -37,9 +37,11 @@ namespace PelsaTec.AutoUpgrader
 
         public static List<PackageFile> Execute()
         {
-            frmPackingCommand frm = new frmPackingCommand();
-            frm.ShowDialog();
-            return frm.GetPackageFiles();
+            using (frmPackingCommand frm = new frmPackingCommand())
+            {
+                frm.ShowDialog();
+                return frm.GetPackageFiles();
+            }
             
         }
 
@@ -95,10 +97,12 @@ namespace PelsaTec.AutoUpgrader
 
         private void btnBrowse_Click(object sender, EventArgs e)
         {
-            OpenFileDialog ofd = new OpenFileDialog();
-            ofd.Filter = "可执行文件|*.exe";
-            if (System.Windows.Forms.DialogResult.OK == ofd.ShowDialog())
-                this.txtCmdProgram.Text = ofd.FileName;
+            using (OpenFileDialog ofd = new OpenFileDialog())
+            {
+                ofd.Filter = "可执行文件|*.exe";
+                if (System.Windows.Forms.DialogResult.OK == ofd.ShowDialog())
+                    this.txtCmdProgram.Text = ofd.FileName;
+            }
         }
         private void btnClose_Click(object sender, EventArgs e)
         {

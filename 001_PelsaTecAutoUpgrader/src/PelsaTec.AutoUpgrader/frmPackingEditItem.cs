@@ -62,8 +62,8 @@ namespace PelsaTec.AutoUpgrader
         /// <param name="fileItem">The file item.</param>
         public static void Execute(PackageFileItem fileItem)
         {
-            frmPackingEditItem frm = new frmPackingEditItem(fileItem);
-            frm.ShowDialog();
+            using (frmPackingEditItem frm = new frmPackingEditItem(fileItem))
+                frm.ShowDialog();
         }
 
         /// <summary>
